@@ -1,0 +1,26 @@
+using BrandingNS;
+using Common.Process;
+using Logging.Api;
+using Pinvoke.Kernel32Dll;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+
+namespace InstallerHandler
+{
+    class Workaround_KillParentInstallerExe
+    {
+        internal void KillParentInstallerExe(int exitStatus)
+        {
+            string exename = Path.GetFileNameWithoutExtension(Branding.BrandingConstants.Installer_FileName); // PhishAlertButtonSetup
+            // Matches every running process with the installer's file name, not just the parent.
+            // Each one is terminated with exitStatus as its exit code.
+            Process[] processes = Process.GetProcessesByName(exename);
+            var processes2 = processes.ToList();
+            foreach (Process other in processes2)
+            {
+                NativeMethods.TerminateProcess(other.Handle,exitStatus);
+            }
+        }
+    }
+}

@@ -1,0 +1,40 @@
+using System.IO;
+using System.Reflection;
+using System.Text;
+using System.Xml;
+
+namespace Internationalization
+{
+    internal class XmlDocumentFromUtf8FileFromResourceLoader
+    {
+        public static XmlDocument LoadP(Assembly assembly, string resourceName)
+        {
+            XmlDocument xmlDocument = null;
+
+            if (assembly == null)
+            {
+                return xmlDocument;
+            }
+
+            using (Stream stream = assembly.GetManifestResourceStream(resourceName))
+            {
+                if (stream == null)
+                {
+                    return xmlDocument;
+                }
+
+                // One Read call is assumed to fill the whole buffer, which needs a seekable stream
+                // whose Length is known.
+                byte[] buffer = new byte[stream.Length];
+                stream.Read(buffer, 0, buffer.Length);
+                // Decoding as UTF-8 before LoadXml keeps the parse independent of any encoding
+                // declared in the file.
+                string translatedString = Encoding.UTF8.GetString(buffer);
+                xmlDocument = new XmlDocument();
+                xmlDocument.LoadXml(translatedString);
+
+                return xmlDocument;
+            }
+        }
+    }
+}

@@ -1,0 +1,83 @@
+using System;
+using System.Diagnostics.CodeAnalysis;
+using DotNetExt.DateTime;
+using Logging.Api;
+using BrandingNS;
+
+namespace Troubleshooter.Product
+{
+    [ExcludeFromCodeCoverage]
+    internal class VerboseLogEnabler
+    {
+        public const bool ThisProductRequiresComputerReboot_InOrderToChangeLogLevel = false;
+
+        public bool ProcessesWereRestarted;
+
+        public void Disable()
+        {
+            ProcessesWereRestarted = false;
+
+            LogLevelSetter_InFileLoggerConfigXml logLevelSetter_in4_FileLoggerConfigXml = new LogLevelSetter_InFileLoggerConfigXml();
+
+            // Processes are stopped only when the config change needs a restart, and then started
+            // again after writing.
+            bool processesMustToBeStopped_BeforeConfigChange = logLevelSetter_in4_FileLoggerConfigXml.DoesSettingLogLevel_RequireProcessesRestart(LogLevel.Informational);
+
+            if (processesMustToBeStopped_BeforeConfigChange)
+            {
+                // Tells callers whether the product was restarted by this call.
+                ProcessesWereRestarted = true;
+
+                new ProductProcesses().Stop();
+            }
+
+            new LogLevelSetter_InFileLoggerConfigXml().SetLogLevel(LogLevel.Informational);
+
+            if (processesMustToBeStopped_BeforeConfigChange)
+            {
+                new ProductProcesses().Start();
+            }
+        }
+
+        public void DisableIfTimeIntervalHasPassed()
+        {
+            DateTime untilWhenVerboseLogShouldEnabled = new LogLevelSetter_InFileLoggerConfigXml().GetTroubleshooter_DisableVerboseLogDate();
+            // An invalid year is treated as no end date set, so nothing is disabled.
+            if (YearValidator.IsValidYear(untilWhenVerboseLogShouldEnabled.Year))
+            {
+                // Compared with UtcNow, so the stored date must be in UTC for the check to be
+                // correct.
+                if (untilWhenVerboseLogShouldEnabled < DateTime.UtcNow)
+                {
+                    Disable();
+                }
+            }
+        }
+
+        public void Enable(int daysToKeepVerboseLogEnabled, bool doNotRestart)
+        {
+            ProcessesWereRestarted = false;
+
+            LogLevelSetter_InFileLoggerConfigXml logLevelSetter_in4_FileLoggerConfigXml = new LogLevelSetter_InFileLoggerConfigXml();
+
+            // Passing the day count lets a change of duration alone be checked for whether a
+            // restart is needed.
+            bool processesMustToBeStopped_BeforeConfigChange = logLevelSetter_in4_FileLoggerConfigXml.DoesSettingLogLevel_RequireProcessesRestart(LogLevel.Verbose, daysToKeepVerboseLogEnabled);
+
+            if (processesMustToBeStopped_BeforeConfigChange)
+            {
+                ProcessesWereRestarted = true;
+
+                new ProductProcesses().Stop();
+            }
+
+            new LogLevelSetter_InFileLoggerConfigXml().SetLogLevel(LogLevel.Verbose, daysToKeepVerboseLogEnabled);
+
+            //Start processes regardless of parameter passed by doNotRestart. The flag is meant to stop processes, not to not-start processes.
+            if (processesMustToBeStopped_BeforeConfigChange)
+            {
+                new ProductProcesses().Start();
+            }
+        }
+    }
+}
