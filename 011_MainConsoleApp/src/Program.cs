@@ -64,7 +64,7 @@ namespace MainConsoleApp
 			// Case-sensitive match; the folder is set before the logger is created.
 			if (dllNameWithoutExtension == "OpManager")
 			{
-				new LogBackendStore().SetDirectory(new ProductPaths().GetDirectoryPath(ProductPathSymbolicName.Logs_OpManager));
+				new LogBackendStore().SetDirectory(new ProductPaths().GetDirectoryPath(ProductPathSymbolicName.DATADIR_DebugLogs));
 			}
 			return LoggerFactory.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 		}

@@ -1,0 +1,46 @@
+using System.Diagnostics;
+using System.IO;
+using BrandingNS;
+using Logging.Shared;
+using Xunit;
+
+namespace Security.Tests
+{
+    public class PoecTests
+    {
+        private static (int ExitCode, string Stderr) RunPoec(string arguments)
+        {
+            var poecPath = new DirectoryOfThisModule().GetDirectoryOfThisModule() + "poec.exe";
+            var startInfo = new ProcessStartInfo("mono", "\"" + poecPath + "\" " + arguments) { UseShellExecute = false, RedirectStandardError = true };
+            using (var process = Process.Start(startInfo))
+            {
+                var stderr = process.StandardError.ReadToEnd();
+                process.WaitForExit();
+                return (process.ExitCode, stderr);
+            }
+        }
+
+        [Fact]
+        public void RunsTheModulesMainAndReturnsItsExitCode()
+        {
+            Assert.Equal(Program.ExitCode, RunPoec("Security.Tests").ExitCode);
+        }
+
+        [Fact]
+        public void FailuresAreReportedAndExitWithZero()
+        {
+            var noArgument = RunPoec(string.Empty);
+            Assert.Equal(0, noArgument.ExitCode);
+            Assert.Contains("Unhandled exception", noArgument.Stderr);
+
+            var logFilePath = Path.Combine(new ProductPaths().GetDirectoryPath(ProductPathSymbolicName.DATADIR_DebugLogs), "poec.log");
+            var lengthBefore = File.Exists(logFilePath) ? new FileInfo(logFilePath).Length : 0;
+            var noSuchModule = RunPoec("NoSuchModule");
+            Assert.Equal(0, noSuchModule.ExitCode);
+            var newLogText = File.ReadAllText(logFilePath).Substring((int)lengthBefore);
+            Assert.Contains("[Error]", newLogText);
+            Assert.Contains("Unhandled exception. '", newLogText);
+            Assert.Contains("NoSuchModule.dll", newLogText);
+        }
+    }
+}
