@@ -36,12 +36,12 @@ namespace Security.Tests
             try
             {
                 var entry = new ToolHelp.NativeTypes.PROCESSENTRY32 { dwSize = (uint)Marshal.SizeOf(typeof(ToolHelp.NativeTypes.PROCESSENTRY32)) };
-                var found = false;
-                for (var more = ToolHelp.NativeMethods.Process32First(snapshot, ref entry); more && !found; more = ToolHelp.NativeMethods.Process32Next(snapshot, ref entry))
+                var more = ToolHelp.NativeMethods.Process32First(snapshot, ref entry);
+                while (more && entry.th32ProcessID != OwnPid)
                 {
-                    found = entry.th32ProcessID == OwnPid;
+                    more = ToolHelp.NativeMethods.Process32Next(snapshot, ref entry);
                 }
-                Assert.True(found);
+                Assert.True(more);
                 Assert.Equal(Path.GetFileName(programFilePath), entry.szExeFile);
             }
             finally

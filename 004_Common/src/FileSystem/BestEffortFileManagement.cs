@@ -116,12 +116,12 @@ namespace Common.FileSystem
 
             if (!isSuccess && timeSpanToRetryDeletingInSeconds > 0)
             {
-                var base0 = DateTime.Now;
+                var base0 = System.DateTime.Now;
                 // With the default 10 seconds this gives about ten further attempts; the sleep
                 // comes first so the failed delete above is not repeated at once.
-                while (!isSuccess && (DateTime.Now - base0).TotalMilliseconds < timeSpanToRetryDeletingInSeconds * 1000)
+                while (!isSuccess && (System.DateTime.Now - base0).TotalMilliseconds < timeSpanToRetryDeletingInSeconds * 1000)
                 {
-                    Thread.Sleep(1000);
+                    System.Threading.Thread.Sleep(1000);
                     try
                     {
                         Directory.Delete(directoryPath, true);

@@ -30,8 +30,8 @@ namespace Common.Msi
 
             if (Pinvoke.User32Dll.NativeMethods.IsWindowVisible(handle))
             {
-                string text = (new Pinvoke.User32Dll()).GetWindowText(handle);
-                string className = (new Pinvoke.User32Dll()).GetClassName(handle);
+                string text = (new Pinvoke.User32Dll.User32Dll()).GetWindowText(handle);
+                string className = (new Pinvoke.User32Dll.User32Dll()).GetClassName(handle);
 
                 if (text == "QuadaVia Phish Alert Button Setup" && className == "MsiDialogCloseClass")
                 {

@@ -12,7 +12,16 @@ namespace Common.Outlook
         /// </summary>
         public bool IsOutlookInstalled()
         {
-            Type type = Type.GetTypeFromProgID("Outlook.Application", false);
+            Type type = null;
+            try
+            {
+                type = Type.GetTypeFromProgID("Outlook.Application", false);
+            }
+            catch (NotImplementedException)
+            {
+                // A runtime without COM (Mono) throws where .NET Framework returns null for a
+                // ProgID that is not registered.
+            }
 
             if (type == null)
             {

@@ -221,7 +221,7 @@ namespace Common.Process
                     // Echoes each line to this process's own console as it arrives.
                     if (commandLineProcessStarterOptions.WhenRedirectingStandardStreams_AlsoWriteToPreviousStandardStreams)
                     {
-                        Console.Out.WriteLine(standardStreamStyleStringToStringConversion.StandardStreamStyleStringToString(e.Data));
+                        System.Console.Out.WriteLine(standardStreamStyleStringToStringConversion.StandardStreamStyleStringToString(e.Data));
                     }
                 }
             }
@@ -245,7 +245,7 @@ namespace Common.Process
 
                     if (commandLineProcessStarterOptions.WhenRedirectingStandardStreams_AlsoWriteToPreviousStandardStreams)
                     {
-                        Console.Error.WriteLine(standardStreamStyleStringToStringConversion.StandardStreamStyleStringToString(e.Data));
+                        System.Console.Error.WriteLine(standardStreamStyleStringToStringConversion.StandardStreamStyleStringToString(e.Data));
                     }
                 }
             }

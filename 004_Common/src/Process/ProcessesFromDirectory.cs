@@ -56,7 +56,7 @@ namespace Common.Process
             IntPtr hProcess = Pinvoke.Kernel32Dll.NativeMethods.OpenProcess(PROCESS_QUERY_LIMITED_INFORMATION, false, pid);
             if (hProcess != IntPtr.Zero)
             {
-                Pinvoke.Kernel32Dll kernel32Dll = new Pinvoke.Kernel32Dll();
+                Pinvoke.Kernel32Dll.Kernel32Dll kernel32Dll = new Pinvoke.Kernel32Dll.Kernel32Dll();
                 if (kernel32Dll.QueryFullProcessImageName(hProcess, dwFlags: 0, out string exePath))
                 {
                     pathOfExecutable = exePath;

@@ -43,20 +43,20 @@ namespace Common.ProductExecutable
         {
             // Started without waiting, unlike the two calls below, which block until the
             // troubleshooter exits.
-            string troubleshooter_start = $"cmd.exe /c \"{new ProductPaths().GetFilePath(ProductPathSymbolicName.LspPathToExe)}\" Troubleshooter --DisableVerboseLog --IfTimeIntervalHasPassed";
+            string troubleshooter_start = $"cmd.exe /c \"{new ProductPaths().GetFilePath(ProductPathSymbolicName.INSTALLDIR_poecDOTexe)}\" Troubleshooter --DisableVerboseLog --IfTimeIntervalHasPassed";
             new CommandLineProcessStarter().StartCommandLineStartingWithCmdexe(troubleshooter_start);
         }
 
         public void EnableVerboseLog(bool doNotRestart = false)
         {
             string doNotRestart_commandLine = doNotRestart ? $" --DoNotRestart" : string.Empty;
-            string troubleshooter_start = $"cmd.exe /c \"{new ProductPaths().GetFilePath(ProductPathSymbolicName.LspPathToExe)}\" Troubleshooter --EnableVerboseLog{doNotRestart_commandLine}";
+            string troubleshooter_start = $"cmd.exe /c \"{new ProductPaths().GetFilePath(ProductPathSymbolicName.INSTALLDIR_poecDOTexe)}\" Troubleshooter --EnableVerboseLog{doNotRestart_commandLine}";
             new CommandLineProcessStarter().RunCommandLineStartingWithCmdexe(troubleshooter_start);
         }
 
         public void StopProcesses()
         {
-            string troubleshooter_start = $"cmd.exe /c \"{new ProductPaths().GetFilePath(ProductPathSymbolicName.LspPathToExe)}\" Troubleshooter --StopProcesses";
+            string troubleshooter_start = $"cmd.exe /c \"{new ProductPaths().GetFilePath(ProductPathSymbolicName.INSTALLDIR_poecDOTexe)}\" Troubleshooter --StopProcesses";
             new CommandLineProcessStarter().RunCommandLineStartingWithCmdexe(troubleshooter_start);
         }
     }
