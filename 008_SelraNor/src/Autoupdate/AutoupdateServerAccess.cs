@@ -106,8 +106,8 @@ namespace SelraNor.Autoupdate
 
                 if ( System.IO.File.Exists( IniFilePath.ProductOverrideIni ) ) {
                     var iniFile = new IniFile( IniFilePath.ProductOverrideIni );
-                    baseUrlAsString = iniFile.Improve( IniFile_KeyName.AutoupdateServer_BaseUrl, baseUrlAsString);
-                    token = iniFile.Improve( IniFile_KeyName.AutoupdateServer_Token, token);
+                    baseUrlAsString = iniFile.Improve( IniFile_KeyName.Autoupdate_BaseUri, baseUrlAsString);
+                    token = iniFile.Improve( IniFile_KeyName.Autoupdate_Token, token);
                 }
 
                 apiaUri = new Uri(baseUrlAsString);
@@ -137,7 +137,7 @@ namespace SelraNor.Autoupdate
                     // entirely and is parsed as if the server had returned it. This is checked
                     // even when the INI file does not exist.
                     var iniFile = new IniFile( IniFilePath.ProductOverrideIni );
-                    string responseContentFromIniFile = iniFile.Read(IniFile_KeyName.AutoupdateServer_ResponseContent);
+                    string responseContentFromIniFile = iniFile.Read(IniFile_KeyName.Autoupdate_ResponseJson);
 
                     if (!string.IsNullOrEmpty(responseContentFromIniFile))
                     {
@@ -286,7 +286,7 @@ namespace SelraNor.Autoupdate
 
             if ( System.IO.File.Exists( IniFilePath.ProductOverrideIni ) ) {
                 var iniFile = new IniFile( IniFilePath.ProductOverrideIni );
-                returnValue = iniFile.Improve( IniFile_KeyName.AutoupdateChannel, returnValue);
+                returnValue = iniFile.Improve( IniFile_KeyName.Autoupdate_Channel, returnValue);
             }
 
             Logger.Debug("<< '" + returnValue + "'");

@@ -64,7 +64,7 @@ namespace SelraNor.NonAutoupdate
             var result = new WebResult(isErrorDefaultValue: true);
 
             if (null == licenseKey) {
-                licenseKey = new StoreInDataDir(ProductPathSymbolicName.PerMachine_LicenseKey).ReadString();
+                licenseKey = new StoreInDataDir(ProductPathSymbolicName.DATADIR_licenseDOTtxt).ReadString();
             }
             if (null == licenseKey) {
                 throw new ApplicationException("License key does not exist.");
@@ -247,7 +247,7 @@ namespace SelraNor.NonAutoupdate
                     // directory. This happens before the status code is checked, so an error body
                     // is saved as well.
                     if (apiType == ApiType.AddinInitialized && !new ProductDebug().GetIsInstallerPublicRelease()) {
-                        new StoreInDataDir(ProductPathSymbolicName.PerMachine_LicenseKeyInAccordanceWithPab1xx_OperationConfigurationFromServer1).WriteString( responseContent );
+                        new StoreInDataDir(ProductPathSymbolicName.DATADIR_DebugLogs_AddinInitializedHttpResponseBodyDOTtxt).WriteString( responseContent );
                     }
 
                     try {
