@@ -11,7 +11,7 @@ namespace OpManager
 
             // The path is quoted so that spaces in it survive cmd.exe parsing. "Updater" is the
             // argument passed to the executable.
-            var commandLine = "cmd.exe /c \"" + productPaths.GetFilePath(ProductPathSymbolicName.File_UpdaterExe) + "\" Updater";
+            var commandLine = "cmd.exe /c \"" + productPaths.GetFilePath(ProductPathSymbolicName.INSTALLDIR_poecDOTexe) + "\" Updater";
 
             var commandLineProcessHider = new CommandLineProcessStarter();
             commandLineProcessHider.StartCommandLineStartingWithCmdexe(commandLine);

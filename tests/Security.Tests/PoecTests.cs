@@ -8,7 +8,7 @@ namespace Security.Tests
 {
     public class PoecTests
     {
-        private static (int ExitCode, string Stderr) RunPoec(string arguments)
+        internal static (int ExitCode, string Stderr) RunPoec(string arguments)
         {
             var poecPath = new DirectoryOfThisModule().GetDirectoryOfThisModule() + "poec.exe";
             var startInfo = new ProcessStartInfo("mono", "\"" + poecPath + "\" " + arguments) { UseShellExecute = false, RedirectStandardError = true };
