@@ -34,8 +34,8 @@ namespace Troubleshooter.Product
                 new BestEffortFileManagement().TryDeleteFile(filelistTxtFilePath);
 
                 var productPaths = new ProductPaths();
-                DoOneDirectory(filelistTxtFilePath, productPaths.GetDirectoryPath(ProductPathSymbolicName.LocalLightUpdateDataDir));
-                DoOneDirectory(filelistTxtFilePath, productPaths.GetDirectoryPath(ProductPathSymbolicName.ProgramDataDir));
+                DoOneDirectory(filelistTxtFilePath, new ExoticDirectories().GetDataDir_Parent_Update_ProductName_Dir());
+                DoOneDirectory(filelistTxtFilePath, productPaths.GetDirectoryPath(ProductPathSymbolicName.DATADIR));
             }
             catch(Exception exception)
             {

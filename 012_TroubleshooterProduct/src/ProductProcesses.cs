@@ -35,7 +35,7 @@ namespace Troubleshooter.Product
 
         void StopAllProcessesFromInstallDir_ExceptSelfAndParent()
         {
-            uint[] pids = new ProcessesFromDirectory().GetPidListOfProcessesFromDirectory(new ProductPaths().GetDirectoryPath(ProductPathSymbolicName.InstallDir)).ToArray();
+            uint[] pids = new ProcessesFromDirectory().GetPidListOfProcessesFromDirectory(new ProductPaths().GetDirectoryPath(ProductPathSymbolicName.INSTALLDIR)).ToArray();
 
             int idOfCurrentProcess = System.Diagnostics.Process.GetCurrentProcess().Id;
 

@@ -21,7 +21,7 @@ namespace Troubleshooter.Product
 
             // Processes are stopped only when the config change needs a restart, and then started
             // again after writing.
-            bool processesMustToBeStopped_BeforeConfigChange = logLevelSetter_in4_FileLoggerConfigXml.DoesSettingLogLevel_RequireProcessesRestart(LogLevel.Informational);
+            bool processesMustToBeStopped_BeforeConfigChange = logLevelSetter_in4_FileLoggerConfigXml.DoesSettingLogLevel_RequireProcessesRestart(LogLevel.Information);
 
             if (processesMustToBeStopped_BeforeConfigChange)
             {
@@ -31,7 +31,7 @@ namespace Troubleshooter.Product
                 new ProductProcesses().Stop();
             }
 
-            new LogLevelSetter_InFileLoggerConfigXml().SetLogLevel(LogLevel.Informational);
+            new LogLevelSetter_InFileLoggerConfigXml().SetLogLevel(LogLevel.Information);
 
             if (processesMustToBeStopped_BeforeConfigChange)
             {
@@ -62,7 +62,7 @@ namespace Troubleshooter.Product
 
             // Passing the day count lets a change of duration alone be checked for whether a
             // restart is needed.
-            bool processesMustToBeStopped_BeforeConfigChange = logLevelSetter_in4_FileLoggerConfigXml.DoesSettingLogLevel_RequireProcessesRestart(LogLevel.Verbose, daysToKeepVerboseLogEnabled);
+            bool processesMustToBeStopped_BeforeConfigChange = logLevelSetter_in4_FileLoggerConfigXml.DoesSettingLogLevel_RequireProcessesRestart(LogLevel.Debug, daysToKeepVerboseLogEnabled);
 
             if (processesMustToBeStopped_BeforeConfigChange)
             {
@@ -71,7 +71,7 @@ namespace Troubleshooter.Product
                 new ProductProcesses().Stop();
             }
 
-            new LogLevelSetter_InFileLoggerConfigXml().SetLogLevel(LogLevel.Verbose, daysToKeepVerboseLogEnabled);
+            new LogLevelSetter_InFileLoggerConfigXml().SetLogLevel(LogLevel.Debug, daysToKeepVerboseLogEnabled);
 
             //Start processes regardless of parameter passed by doNotRestart. The flag is meant to stop processes, not to not-start processes.
             if (processesMustToBeStopped_BeforeConfigChange)

@@ -18,7 +18,7 @@ namespace Troubleshooter.Product
 
             Console.WriteLine(" Done.\r\n");
 
-            Console.WriteLine("Next steps: reproduce the issue, then run '" + new ProductPaths().GetFileName(ProductPathSymbolicName.FileName_PoeopmanagerExe) + "'." + "\r\n");
+            Console.WriteLine("Next steps: reproduce the issue, then run '" + new ProductPaths().GetFileName(ProductPathSymbolicName.INSTALLDIR_poecDOTexe) + "'." + "\r\n");
 
             Console.Write("Press any key to continue...");
             // Blocks until a key is pressed, so it needs an interactive console.

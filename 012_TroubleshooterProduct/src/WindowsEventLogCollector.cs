@@ -95,8 +95,8 @@ namespace Troubleshooter.Product
         {
             var retVal = new List<string>
             {
-                Branding.BrandName.ToLowerInvariant(),
-                Branding.ProductName.ToLowerInvariant()
+                Branding.CompanyName.ToLowerInvariant(),
+                Branding.ProductName_Normal.ToLowerInvariant()
             };
 
             // Has no extension, so GetFileNameWithoutExtension returns the name unchanged.

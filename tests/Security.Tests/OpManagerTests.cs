@@ -43,14 +43,14 @@ namespace Security.Tests
         }
 
         [Fact]
-        public void ThePluginThreadsEndWhenTheServiceStops()
+        public async Task ThePluginThreadsEndWhenTheServiceStops()
         {
             var service = new Service1();
             service.StartPlugins();
 
             var stop = Task.Run(() => typeof(Service1).GetMethod("OnStop", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(service, null));
 
-            Assert.True(stop.Wait(TimeSpan.FromSeconds(20)));
+            Assert.Same(stop, await Task.WhenAny(stop, Task.Delay(TimeSpan.FromSeconds(20))));
         }
 
         [Fact]
