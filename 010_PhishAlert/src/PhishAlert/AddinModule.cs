@@ -16,7 +16,6 @@ using Microsoft.Office.Interop.Outlook;
 
 using Exception = System.Exception;
 using Application = System.Windows.Forms.Application;
-using Common.OP;
 using Common.AssemblyBindingRedirect;
 using Logging.Api;
 
@@ -68,7 +67,7 @@ namespace PhishAlert
 
     private static Logging.Api.ILogger InitializeAndGetLogger()
     {
-      new Logging.Backend.LogBackendStore().SetDirectory(new BrandingNS.ProductPaths().GetDirectoryPath(BrandingNS.ProductPathSymbolicName.Shared_Appdata_Logs));
+      new Logging.Backend.LogBackendStore().SetDirectory(new BrandingNS.ProductPaths().GetDirectoryPath(BrandingNS.ProductPathSymbolicName.DATADIR_DebugLogs));
       return Logging.Api.LoggerFactory.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
     }
 
@@ -106,7 +105,7 @@ namespace PhishAlert
         return 0;
       try
       {
-        return languageSettings.LanguageID[Microsoft.Office.Core.MsoAppLanguageID.msoLanguageIDUI];
+        return languageSettings[Microsoft.Office.Core.MsoAppLanguageID.msoLanguageIDUI];
       }
       finally
       {

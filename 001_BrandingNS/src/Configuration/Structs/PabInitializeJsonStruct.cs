@@ -45,6 +45,22 @@ namespace Configuration.Structs
         public class PABv2Struct
         {
             public FooterNotificationsStruct FooterNotifications = new FooterNotificationsStruct();
+            public ConfirmationDialogStruct ConfirmationDialog = new ConfirmationDialogStruct();
+        }
+
+        /// <summary>
+        /// The texts of the dialog that asks before a mail is reported.
+        /// </summary>
+        public class ConfirmationDialogStruct
+        {
+            public string Title = "Report this email";
+            public string Question = "Do you want to report this email to your security team?";
+            public string Phish = "Phishing or suspicious";
+            public string Spam = "Spam";
+            public string Unknown = "I am not sure";
+            public string CommentPlaceholder = "Add a comment (optional)";
+            public string Report = "Report";
+            public string Cancel = "Cancel";
         }
 
         public class FooterNotificationsStruct

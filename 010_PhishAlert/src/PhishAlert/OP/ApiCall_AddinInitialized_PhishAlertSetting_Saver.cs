@@ -21,7 +21,7 @@ namespace PhishAlert.OP
             // so callers never see an exception.
             try
             {
-                WebResult webResult = new ApiAccess().ApiCall(ApiAccess.ApiType.Config);
+                WebResult webResult = new ApiAccess().ApiCall(ApiAccess.ApiType.AddinInitialized);
 
                 // On an error result nothing is written.
                 if (!webResult.IsError)

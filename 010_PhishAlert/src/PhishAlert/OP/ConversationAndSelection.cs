@@ -1,5 +1,4 @@
 using AddinExpress.MSO;
-using Common.Internal;
 using Logging.Api;
 using Microsoft.Office.Interop.Outlook;
 using System;

@@ -1,4 +1,3 @@
-using Common.Internal;
 using System;
 using Logging.Api;
 using System.Runtime.InteropServices;

@@ -11,7 +11,7 @@ namespace PhishAlert.OP
         /// </summary>
         public void ShowMessageBox_SendError(Exception ex)
         {
-            string message = new I18n().Get(StringID.SEND_ERROR_MESSAGE) + ex.Message;
+            string message = new I18n().Get(StringID.ErrorSendingEmail) + ex.Message;
             new ErrorMessageBox().Show(message);
         }
     }

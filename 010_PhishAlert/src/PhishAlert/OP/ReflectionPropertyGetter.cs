@@ -21,7 +21,7 @@ namespace PhishAlert.OP
             {
                 // An empty argument array because a plain property read takes no index.
                 object[] args = new object[0];
-                file = thing.GetType().InvokeMember(propName, BindingFlags.GetProperty | BindingFlags.GetField | BindingFlags.Public, null, thing, args);
+                file = thing.GetType().InvokeMember(propName, BindingFlags.GetProperty | BindingFlags.GetField | BindingFlags.Public | BindingFlags.Instance, null, thing, args);
             }
             catch (Exception ex)
             {

@@ -3,7 +3,8 @@ using System;
 using System.IO;
 using System.Reflection;
 using System.Runtime.InteropServices;
-using WIN32WindowHandle;
+using Common.Hwnd;
+using Logging.Api;
 
 namespace PhishAlert.OP
 {
@@ -100,8 +101,8 @@ namespace PhishAlert.OP
                 {
                     // ERROR
                     ErrorDialog errorDialog = new ErrorDialog(
-                        new Internationalization.I18n().Get(Internationalization.StringID.ERROR_SETTINGS_PROCESSING),
-                        new Internationalization.I18n().Get(Internationalization.StringID.MANDATORY_HEADERS));
+                        new Internationalization.I18n().Get(Internationalization.StringID.ErrorDialog_Message),
+                        new Internationalization.I18n().Get(Internationalization.StringID.ErrorDialog_Description));
                     errorDialog.ShowDialog(new HwndToIWin32WindowConversion().ToIWin32Window(activeWindowHwnd));
                     return result;
                 }
@@ -117,7 +118,7 @@ namespace PhishAlert.OP
                 if (string.IsNullOrEmpty(saveFilePath))
                 {
                     // ERROR
-                    new ErrorMessageBox().Show(new Internationalization.I18n().Get(Internationalization.StringID.FILE_SAVING_ERROR));
+                    new ErrorMessageBox().Show(new Internationalization.I18n().Get(Internationalization.StringID.ErrorExportingToEmlOrMsg));
                     return result;
                 }
                 else
@@ -165,7 +166,7 @@ namespace PhishAlert.OP
                     catch (Exception ex)
                     {
                         Logger.Error(ex);
-                        new ErrorMessageBox().Show(new Internationalization.I18n().Get(Internationalization.StringID.FILE_SAVING_ERROR));
+                        new ErrorMessageBox().Show(new Internationalization.I18n().Get(Internationalization.StringID.ErrorExportingToEmlOrMsg));
                         ((_MailItem)forwardMail).Display();
                         return result;
                     }

@@ -5,6 +5,7 @@ using System.Runtime.InteropServices;
 
 using Common.FileSystem;
 using Common.Hwnd;
+using Configuration.Structs;
 using Internationalization;
 using SelraNor.NonAutoupdate;
 using Logging.Api;
@@ -48,8 +49,8 @@ namespace PhishAlert.OP
 
             if (finalEmail == null)
             {
-                var dialogForm = new ErrorDialog(new I18n().Get(StringID.SendBox_title),
-                    new I18n().Get(StringID.ErrorMessageBox_text_for_DidNotSeemToFindAnEmailWhenIPressedTheReportButton));
+                var dialogForm = new ErrorDialog(new I18n().Get(StringID.ErrorDialog_Message),
+                    new I18n().Get(StringID.ErrorDialog_Description));
                 dialogForm.ShowDialog(new HwndToIWin32WindowConversion().ToIWin32Window(activeWindowHwnd));
                 return retVal;
             }
@@ -102,7 +103,7 @@ namespace PhishAlert.OP
             string exportFilePath = new MailItemExporter().ExportToEmlOrMsg_GetFilePath(mailItem, meetingItem, Configuration.Structs.EmailFormat_Json_Methods.FromString(PhishAlertSettingCache.Instance.PhishAlertSetting.pabInitializeJsonStruct.email_format));
             if (string.IsNullOrEmpty(exportFilePath))
             {
-                new ErrorMessageBox().Show(new I18n().Get(StringID.ErrorMessageBox_text_for_ProblemWithMailAttachmentWhenIPressedTheReportButton));
+                new ErrorMessageBox().Show(new I18n().Get(StringID.ErrorExportingToEmlOrMsg));
                 return false;
             }
 

@@ -1,4 +1,5 @@
 using Common.Hwnd;
+using Logging.Api;
 using Configuration.Structs;
 using SelraNor.NonAutoupdate;
 using Microsoft.Office.Interop.Outlook;
@@ -6,7 +7,6 @@ using PhishAlert.Extension;
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using WIN32WindowHandle;
 
 namespace PhishAlert.OP
 {
@@ -60,7 +60,7 @@ namespace PhishAlert.OP
                 // rather than treating every such message as real.
                 if (headerString == null || headerString == string.Empty)
                 {
-                    new ErrorMessageBox().Show(new Internationalization.I18n().Get(Internationalization.StringID.NO_HEADERS_MESSAGE));
+                    new ErrorMessageBox().Show(new Internationalization.I18n().Get(Internationalization.StringID.EmailDoesNotContainHeaders));
                     return;
                 }
 
@@ -127,7 +127,7 @@ namespace PhishAlert.OP
                     { "sender_email", finalEmail_From }
                 };
 
-                apiAccess.ApiCall(ApiAccess.ApiType.MainButtonWasPressed_AddinInitialized, null, additionalData);
+                apiAccess.ApiCall(ApiAccess.ApiType.AddinInitialized, null, additionalData);
             }
             catch (Exception ex)
             {
@@ -229,7 +229,7 @@ namespace PhishAlert.OP
                     { "crid", crid },
                 };
 
-                isInvalidCrid = apiAccess.ApiCall(ApiAccess.ApiType.ReportSimulatedPhishing, null, additionalData).IsInvalidCridOrTnid();
+                isInvalidCrid = apiAccess.ApiCall(ApiAccess.ApiType.ReportSimulated, null, additionalData).IsInvalidCridOrTnid();
                 if (!isInvalidCrid)
                 {
                     if (PhishAlertSettingCache.Instance.PhishAlertSetting.pabInitializeJsonStruct.show_message_report_pst)
@@ -358,7 +358,7 @@ namespace PhishAlert.OP
                     additionalData.Add("user_disposition_value", EmailClassificationRadioButtonType_Methods.ToStringForJson(emailClassificationAndComment.EmailClassificationRadioButtonType_ForOurHttpsServer.Value));
                 }
 
-                webResult = apiAccess.ApiCall(ApiAccess.ApiType.ReportNonSimulatedPhishing, null, additionalData);
+                webResult = apiAccess.ApiCall(ApiAccess.ApiType.ReportNonSimulated, null, additionalData);
 
                 if (!webResult.IsError)
                 {
