@@ -26,6 +26,16 @@ namespace Pinvoke
         /// <returns>0 when the handle can't be queried.</returns>
         public uint GetParentPid(IntPtr processHandle)
         {
+            // The runtime's handle of this process need not be one the system call takes (Mono's
+            // is its own), so this process is asked about by its pid.
+            using (var currentProcess = System.Diagnostics.Process.GetCurrentProcess())
+            {
+                if (processHandle == currentProcess.Handle)
+                {
+                    return GetParentPid((uint)currentProcess.Id);
+                }
+            }
+
             var processBasicInformation = new PROCESS_BASIC_INFORMATION();
             var status = NtQueryInformationProcess(processHandle, ProcessBasicInformation, ref processBasicInformation, Marshal.SizeOf(processBasicInformation), out _);
 

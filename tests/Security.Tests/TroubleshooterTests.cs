@@ -58,6 +58,7 @@ namespace Security.Tests
                 Directory.Delete(infoDirectoryPath, true);
             }
 
+            new LoggerSettingsStore().Save(new LoggerSettings());
             Assert.Equal(0, PoecTests.RunPoec("Troubleshooter").ExitCode);
 
             Assert.Contains("loggersettings.xml; ", File.ReadAllText(Path.Combine(infoDirectoryPath, "filelist.txt")));

@@ -15,7 +15,7 @@ namespace InstallerHelper.OP
         {
             bool isOk = false;
 
-            string adxregistratorexePath = new BrandingNS.ProductPaths().GetDirectoryPath(BrandingNS.ProductPathSymbolicName.AdxregistratorexeDirectory);
+            string adxregistratorexePath = new BrandingNS.ProductPaths().GetDirectoryPath(BrandingNS.ProductPathSymbolicName.INSTALLDIR);
 
             string windirTempDirectoryPath = new Logging.Backend.WindirTempDirectory_Computer().GetWindirTempDirectoryPath();
 
@@ -32,7 +32,7 @@ namespace InstallerHelper.OP
 
         public void Uninstall()
         {
-            string adxregistratorexePath = new BrandingNS.ProductPaths().GetDirectoryPath(BrandingNS.ProductPathSymbolicName.AdxregistratorexeDirectory);
+            string adxregistratorexePath = new BrandingNS.ProductPaths().GetDirectoryPath(BrandingNS.ProductPathSymbolicName.INSTALLDIR);
             string windirTempDirectoryPath = new Logging.Backend.WindirTempDirectory_Computer().GetWindirTempDirectoryPath();
             string commandLine = "cmd.exe /c \"\"" + adxregistratorexePath + "adxregistrator.exe\" /uninstall=\"PhishAlert.dll\" /privileges=admin /ReturnExitCode=true /GenerateLogFile=true /LogFileLocation=\"" + windirTempDirectoryPath + "\\poe_adx_unregister.log\"\"";
             // The exit status is ignored so that uninstall carries on even if unregistering fails.

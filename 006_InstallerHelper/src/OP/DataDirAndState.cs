@@ -24,8 +24,8 @@ namespace InstallerHelper.OP
             new BestEffortFileManagement().TryDeleteDirectoryRecursive(dataDir_Backup_Dir, 10);
             Directory.CreateDirectory(dataDir_Backup_Dir);
             // A missing source file is skipped, so the backup may hold one, both or neither file.
-            this.CopyFromDataDirToDataBackupDir_OneFile(ProductPathSymbolicName.StoreInDataDirString_LicenseKey_FileName);
-            this.CopyFromDataDirToDataBackupDir_OneFile(ProductPathSymbolicName.StoreInDataDirString_ProxyServer_FileName);
+            this.CopyFromDataDirToDataBackupDir_OneFile(ProductPathSymbolicName.DATADIR_licenseDOTtxt);
+            this.CopyFromDataDirToDataBackupDir_OneFile(ProductPathSymbolicName.DATADIR_proxyDOTtxt);
             Logger.Debug("<< Copied files from <DataDir> to '" + dataDir_Backup_Dir + "'.");
         }
 
@@ -42,14 +42,14 @@ namespace InstallerHelper.OP
         {
             // Read from the backup directory, not the live data directory, because uninstall
             // removes the product files.
-            string licenseKey = new StoreInDataDir(new ExoticDirectories().GetDataDir_Backup_Dir(), ProductPathSymbolicName.StoreInDataDirString_LicenseKey_FileName).ReadString();
+            string licenseKey = new StoreInDataDir(new ExoticDirectories().GetDataDir_Backup_Dir(), ProductPathSymbolicName.DATADIR_licenseDOTtxt).ReadString();
             Logger.Debug("<< '" + new StringForLoggingComputer().GetLicenseKeyOrTokenForLogging(licenseKey) + "'");
             return licenseKey;
         }
 
         public string GetProxyServerFromDataBakDir()
         {
-            string proxyServer = new StoreInDataDir(new ExoticDirectories().GetDataDir_Backup_Dir(), ProductPathSymbolicName.StoreInDataDirString_ProxyServer_FileName).ReadString();
+            string proxyServer = new StoreInDataDir(new ExoticDirectories().GetDataDir_Backup_Dir(), ProductPathSymbolicName.DATADIR_proxyDOTtxt).ReadString();
             Logger.Debug("<< '" + proxyServer + "'");
             return proxyServer;
         }

@@ -19,7 +19,7 @@ namespace InstallerHelper.OP
         {
             try
             {
-                new BestEffortFileManagement().TryCopyFilesInDirectoryRecursive(new ProductPaths().GetDirectoryPath(ProductPathSymbolicName.LoggingBackend_DebugLogsDirectory), "*", new WindirTempDirectory_Computer().GetWindirTempDirectoryPath());
+                new BestEffortFileManagement().TryCopyFilesInDirectoryRecursive(new ProductPaths().GetDirectoryPath(ProductPathSymbolicName.DATADIR_DebugLogs), "*", new WindirTempDirectory_Computer().GetWindirTempDirectoryPath());
             }
             catch (Exception ex)
             {

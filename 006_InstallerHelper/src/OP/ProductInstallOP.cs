@@ -48,7 +48,7 @@ namespace InstallerHelper.OP
 
             if (!string.IsNullOrEmpty(proxyServerToBeStored))
             {
-                new StoreInDataDir(ProductPathSymbolicName.StoreInDataDirString_ProxyServer_FileName).WriteString(proxyServerToBeStored);
+                new StoreInDataDir(ProductPathSymbolicName.DATADIR_proxyDOTtxt).WriteString(proxyServerToBeStored);
             }
 
             string licenseKey = commandLineOfProgram.Get_LicenseKeyOrToken();
@@ -84,7 +84,7 @@ namespace InstallerHelper.OP
                 // Settings are loaded first because the API call depends on them, for example on
                 // the proxy stored above.
                 PhishAlertSettingCache.Instance.LoadFromStore();
-                isValidLicenseKey = !new ApiAccess().ApiCall(ApiAccess.ApiType.ReturnSuccess, licenseKeyUsed).IsError;
+                isValidLicenseKey = !new ApiAccess().ApiCall(ApiAccess.ApiType.AddinInstalled, licenseKeyUsed).IsError;
 
                 if (!isValidLicenseKey && !commandLineOfProgram.IsSilent())
                 {
@@ -107,7 +107,7 @@ namespace InstallerHelper.OP
 
                         if (!string.IsNullOrEmpty(licenseKeyUsed))
                         {
-                            isValidLicenseKey = !new ApiAccess().ApiCall(ApiAccess.ApiType.ReturnSuccess, licenseKeyUsed).IsError;
+                            isValidLicenseKey = !new ApiAccess().ApiCall(ApiAccess.ApiType.AddinInstalled, licenseKeyUsed).IsError;
                             if (isValidLicenseKey)
                             {
                                 break;
@@ -162,7 +162,7 @@ namespace InstallerHelper.OP
             }
             else
             {
-                new StoreInDataDir(ProductPathSymbolicName.StoreInDataDirString_LicenseKey_FileName).WriteString(licenseKeyUsed);
+                new StoreInDataDir(ProductPathSymbolicName.DATADIR_licenseDOTtxt).WriteString(licenseKeyUsed);
             }
 
             if (doInstallation)

@@ -3,6 +3,7 @@ using BrandingNS;
 using Common.FileSystem;
 using Common.ProductExecutable;
 using Common.WindowsService;
+using Configuration.Structs;
 using SelraNor.NonAutoupdate;
 using Logging.Api;
 using PhishAlert;
@@ -31,7 +32,7 @@ namespace InstallerHelper.OP
                 new DataDirAndState().BeforeUninstall_BackupState();
                 this.StopProcesses();
                 this.DoTheRest();
-                new BestEffortFileManagement().TryDeleteDirectoryRecursive(new ProductPaths().GetDirectoryPath(ProductPathSymbolicName.Directory), 10);
+                new BestEffortFileManagement().TryDeleteDirectoryRecursive(new ProductPaths().GetDirectoryPath(ProductPathSymbolicName.DATADIR), 10);
                 watchdogSelfKiller.Stop();
             }
 
@@ -43,7 +44,7 @@ namespace InstallerHelper.OP
             // Settings must be loaded from the store before the server is told of the uninstall.
             PhishAlertSettingCache.Instance.LoadFromStore();
             ApiAccess apiAccess = new ApiAccess();
-            WebResult webResult = apiAccess.ApiCall(ApiAccess.ApiType.UninstallAddin);
+            WebResult webResult = apiAccess.ApiCall(ApiAccess.ApiType.AddinUninstalled);
             // A failed server call is only logged, so uninstall still deletes the files.
             if (webResult.IsError)
             {
