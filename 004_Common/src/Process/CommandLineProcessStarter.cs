@@ -473,7 +473,9 @@ namespace Common.Process
     {
         public string GetFullPathOfExecutableOfThisProcess()
         {
-            return System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName;
+            // Under Mono the process's main module is the runtime, not the program it runs; the
+            // entry assembly is the program wherever there is one.
+            return System.Reflection.Assembly.GetEntryAssembly()?.Location ?? System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName;
         }
 
         public string GetDirectoryOfExecutableOfThisProcess()

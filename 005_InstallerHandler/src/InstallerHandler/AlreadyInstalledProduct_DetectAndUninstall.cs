@@ -52,13 +52,13 @@ namespace InstallerHandler
 
                 if (shouldHideConsole)
                 {
-                    string text = string.Format(InstallerHandler.Properties.Resources.ID_UserDoesNotWantUpgrade, Branding.BrandingConstants.EnglishProductName);
+                    string text = string.Format(InstallerHandler.Properties.Resources.ID_UserDoesNotWantUpgrade, BrandingNS.Branding.ProductName_Normal);
 
                     var topmostMessageBox = new TopmostMessageBox();
                     NativeTypes.MessageBoxResult result = topmostMessageBox.Show_Logged(
                         IntPtr.Zero,
                         text,
-                        Branding.BrandingConstants.EnglishProductName,
+                        BrandingNS.Branding.ProductName_Normal,
                         NativeTypes.MessageBoxType.YesNo);
 
                     if (result == NativeTypes.MessageBoxResult.Yes)
@@ -79,7 +79,7 @@ namespace InstallerHandler
                 if (uninstall)
                 {
                     MsiUninstaller handler = new MsiUninstaller();
-                    handler.UninstallProductWithMsiProductId(Branding.BrandingConstants.MsiProductID);
+                    handler.UninstallProductWithMsiProductId(BrandingNS.Branding.MsiProductId);
                 }
             }
 
@@ -100,7 +100,7 @@ namespace InstallerHandler
             if (!System.Version.TryParse(displayVersionAsString, out Version displayVersion))
             {
                 Logger.Information(
-                    $"The product with our MSI Product ID ('{Branding.BrandingConstants.MsiProductID}') " +
+                    $"The product with our MSI Product ID ('{BrandingNS.Branding.MsiProductId}') " +
                     $"is not installed.");
             }
             else
@@ -175,13 +175,13 @@ namespace InstallerHandler
 
                     if (shouldHideConsole)
                     {
-                        string text = string.Format(InstallerHandler.Properties.Resources.ID_UserDoesNotWantUpgrade, Branding.BrandingConstants.EnglishProductName);
+                        string text = string.Format(InstallerHandler.Properties.Resources.ID_UserDoesNotWantUpgrade, BrandingNS.Branding.ProductName_Normal);
 
                         var topmostMessageBox = new TopmostMessageBox();
                         NativeTypes.MessageBoxResult result = topmostMessageBox.Show_Logged(
                             IntPtr.Zero,
                             text,
-                            Branding.BrandingConstants.EnglishProductName,
+                            BrandingNS.Branding.ProductName_Normal,
                             NativeTypes.MessageBoxType.YesNo);
 
                         if (result == NativeTypes.MessageBoxResult.Yes)

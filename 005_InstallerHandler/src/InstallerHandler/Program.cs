@@ -1,4 +1,3 @@
-using Branding;
 using Common.Console;
 using Common.Dialog;
 using Common.Msi;
@@ -116,7 +115,7 @@ namespace InstallerHandler
                 if (int.TryParse(outlookVersionMajor, out int outlookMajorVersion)
                     && outlookMajorVersion < 15)
                 {
-                    string text = string.Format(Resources.ID_Error_OldVersionOfOutlook, Branding.BrandingConstants.EnglishProductName, outlookMajorVersion);
+                    string text = string.Format(Resources.ID_Error_OldVersionOfOutlook, Branding.ProductName_Normal, outlookMajorVersion);
                     ShowMessageBox_OrWriteToConsole(commandLineOfProgram, text);
                 }
 
@@ -124,7 +123,7 @@ namespace InstallerHandler
                 // Without elevation the result is 1 and the system requirements are not checked.
                 if (!isElevatedAdministrator)
                 {
-                    string text = string.Format(Resources.ID_InstallationFailed_NotElevatedAsAdmin, Branding.BrandingConstants.EnglishProductName);
+                    string text = string.Format(Resources.ID_InstallationFailed_NotElevatedAsAdmin, Branding.ProductName_Normal);
                     ShowMessageBox_OrWriteToConsole(commandLineOfProgram, text);
 
                     meetsCriteriasToInstallNotUpgrade = false;
@@ -175,7 +174,7 @@ namespace InstallerHandler
                 string remainingCommandLine = computer.Get();
 
                 string currentProductVersion = new VersionOfProduct().GetVersionOfProduct().ToString();
-                string englishProductName = Branding.BrandingConstants.EnglishProductName;
+                string englishProductName = Branding.ProductName_Normal;
 
                 AlreadyInstalledProduct_DetectAndUninstall aipdau =
                     new AlreadyInstalledProduct_DetectAndUninstall(currentProductVersion);
@@ -196,7 +195,7 @@ namespace InstallerHandler
                     {
                         Logger.Error(sisBem.ErrorMessage);
 
-                        const string windowTitle = Branding.BrandingConstants.EnglishProductName;
+                        const string windowTitle = Branding.ProductName_Normal;
 
                         if (shouldHideConsole)
                         {
@@ -289,7 +288,7 @@ namespace InstallerHandler
                 tmbShow.Show_Logged(
                     IntPtr.Zero,
                     messageBoxText,
-                    Branding.BrandingConstants.EnglishProductName,
+                    Branding.ProductName_Normal,
                     NativeTypes.MessageBoxType.OK);
             }
         }

@@ -8,7 +8,7 @@ using System.Text;
 namespace InstallerHandler
 {
     using System.Reflection;
-    using Branding;
+    using BrandingNS;
     using Common.String;
     using Logging.Api;
     using System.Linq;
@@ -53,18 +53,18 @@ namespace InstallerHandler
             //-----------------------
             // WORKAROUND PAB-1271
 
-            Process[] processes = Process.GetProcessesByName(Path.GetFileNameWithoutExtension(BrandingConstants.Installer_FileName)); // PhishAlertButtonSetup
+            Process[] processes = Process.GetProcessesByName(Path.GetFileNameWithoutExtension(Branding.InstallerExeShortFileName)); // PhishAlertButtonSetup
 
             // Zero matching processes and several matching processes both give an empty path.
             if (processes.Length != 1)
             {
-                Logger.Error($"The process '{BrandingConstants.Installer_FileName}' is not running.");
+                Logger.Error($"The process '{Branding.InstallerExeShortFileName}' is not running.");
             }
             else
             {
                 // Replace the extension .exe with .cfg. This call does not check if the original file name has the
                 // expected file extension.
-                string replacedFileExtension = Path.ChangeExtension(BrandingConstants.Installer_FileName, ".cfg");
+                string replacedFileExtension = Path.ChangeExtension(Branding.InstallerExeShortFileName, ".cfg");
 
                 // For example, Setup.exe becomes Setup.cfg in the folder of the first matching
                 // process.

@@ -42,7 +42,7 @@ namespace InstallerHandler
                 // Shown in GiB, e.g. 1610612736 bytes gives 1.5.
                 bem.ErrorMessage = string.Format(
                     Resources.ID_Error_RamSize,
-                    Branding.BrandingConstants.EnglishProductName,
+                    Branding.ProductName_Normal,
                     (((bytesOfRam / 1024.0) / 1024.0) / 1024.0),
                     bytesOfRam);
 
@@ -57,7 +57,7 @@ namespace InstallerHandler
             {
                 // Checks the root of the product directory's drive, which must have at least
                 // 1073741824 bytes (1 GiB) free.
-                string pathOfFirst = Path.GetPathRoot(new ProductPaths().GetDirectoryPath(BrandingNS.ProductPathSymbolicName.C));
+                string pathOfFirst = Path.GetPathRoot(new ProductPaths().GetDirectoryPath(BrandingNS.ProductPathSymbolicName.DATADIR));
                 const long minimumBytesOfFreeDiskSpace = 1073741824; //Gb
                 if (new DriveInfo(pathOfFirst).AvailableFreeSpace < minimumBytesOfFreeDiskSpace)
                 {

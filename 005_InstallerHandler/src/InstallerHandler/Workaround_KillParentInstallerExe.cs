@@ -12,7 +12,7 @@ namespace InstallerHandler
     {
         internal void KillParentInstallerExe(int exitStatus)
         {
-            string exename = Path.GetFileNameWithoutExtension(Branding.BrandingConstants.Installer_FileName); // PhishAlertButtonSetup
+            string exename = Path.GetFileNameWithoutExtension(Branding.InstallerExeShortFileName); // PhishAlertButtonSetup
             // Matches every running process with the installer's file name, not just the parent.
             // Each one is terminated with exitStatus as its exit code.
             Process[] processes = Process.GetProcessesByName(exename);

@@ -8,7 +8,8 @@ namespace Logging.Backend
     /// <summary>
     /// Appends text to a file that several processes of the product write at the same time. A
     /// named mutex per file keeps their appends and the rotation apart. Past maxBytes the file is
-    /// renamed to "&lt;file&gt;.old" (replacing the previous one) and a new file is begun.
+    /// renamed to "&lt;file&gt;.old" (replacing the previous one) and a new file is begun. A line
+    /// that can't be written is dropped rather than thrown at the program that logs it.
     /// </summary>
     internal class SafeTextFileAppenderWithRotation
     {
@@ -57,6 +58,11 @@ namespace Logging.Backend
                     {
                         fileStream.Write(bytes, 0, bytes.Length);
                     }
+                }
+                catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+                {
+                    // A user who may not write the log folder still runs the program; the line is
+                    // lost, as there is nowhere to tell of it.
                 }
                 finally
                 {
