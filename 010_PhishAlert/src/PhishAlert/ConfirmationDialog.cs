@@ -10,7 +10,7 @@ namespace PhishAlert
     /// Asks before a mail is reported: shows its subject and sender, lets the user say what it is
     /// and add a comment. Closes with Yes when the user reports it, No otherwise.
     /// </summary>
-    public class ConfirmationDialog : Form
+    public class ConfirmationDialog : PhishAlertDialog
     {
         private const int DialogWidth = 420;
 
@@ -20,17 +20,9 @@ namespace PhishAlert
         private readonly PlaceHolderTextBox commentTextBox;
 
         public ConfirmationDialog(PabInitializeJsonStruct pabInitializeJsonStruct, string subject, string from)
+            : base(pabInitializeJsonStruct.PABLocalizedTerms.PABv2.ConfirmationDialog.Title)
         {
             var texts = pabInitializeJsonStruct.PABLocalizedTerms.PABv2.ConfirmationDialog;
-
-            Text = texts.Title;
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            StartPosition = FormStartPosition.CenterParent;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            ShowInTaskbar = false;
-            AutoSize = true;
-            AutoSizeMode = AutoSizeMode.GrowAndShrink;
 
             var layout = new FlowLayoutPanel { FlowDirection = FlowDirection.TopDown, AutoSize = true, Padding = new Padding(12), WrapContents = false };
             var questionLabel = new Label { Text = texts.Question, Width = DialogWidth, Font = new Font(Font, FontStyle.Bold) };

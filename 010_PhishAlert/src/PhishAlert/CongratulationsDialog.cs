@@ -6,24 +6,16 @@ namespace PhishAlert
     /// <summary>
     /// Thanks the user after a report, with the organisation's message and a picture.
     /// </summary>
-    public class CongratulationsDialog : Form
+    public class CongratulationsDialog : PhishAlertDialog
     {
         public readonly PictureBox mainPictureBox;
 
         private readonly Label promptLabel;
 
         public CongratulationsDialog()
+            : base(new I18n().Get(StringID.CongratulationsDialog_Title))
         {
             var i18n = new I18n();
-
-            Text = i18n.Get(StringID.CongratulationsDialog_Title);
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            StartPosition = FormStartPosition.CenterParent;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            ShowInTaskbar = false;
-            AutoSize = true;
-            AutoSizeMode = AutoSizeMode.GrowAndShrink;
 
             var layout = new FlowLayoutPanel { FlowDirection = FlowDirection.LeftToRight, AutoSize = true, Padding = new Padding(12) };
             mainPictureBox = new PictureBox { Width = 32, Height = 32, SizeMode = PictureBoxSizeMode.Zoom };

@@ -7,18 +7,11 @@ namespace PhishAlert
     /// <summary>
     /// Tells the user that a report could not be made, and why.
     /// </summary>
-    public class ErrorDialog : Form
+    public class ErrorDialog : PhishAlertDialog
     {
         public ErrorDialog(string title, string text)
+            : base(title)
         {
-            Text = title;
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            StartPosition = FormStartPosition.CenterParent;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            ShowInTaskbar = false;
-            AutoSize = true;
-            AutoSizeMode = AutoSizeMode.GrowAndShrink;
 
             var layout = new FlowLayoutPanel { FlowDirection = FlowDirection.TopDown, AutoSize = true, Padding = new Padding(12) };
             var textLabel = new Label { Text = text, MaximumSize = new Size(400, 0), AutoSize = true };
