@@ -1,0 +1,56 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using BrandingNS;
+using Configuration.Store;
+using Logging.Shared;
+using SelraNor.NonAutoupdate;
+using Xunit;
+
+namespace Security.Tests
+{
+    /// <summary>
+    /// The add-in's report, run in the stand-in Outlook as a user runs it after an install.
+    /// </summary>
+    public class OutlookHostTests : IClassFixture<VendorServerFixture>
+    {
+        private const string Key = "0123456789abcdef0123456789abcdefUS";
+
+        private const string Mail = "Received: from mail.sim.example by mx.customer.example; Mon, 14 Dec 2026 09:12:03 +0000\r\n"
+            + "From: \"IT Support\" <it@sim.example>\r\nTo: <user@customer.example>\r\nSubject: Your mailbox is full\r\n"
+            + "X-PHISH-CRID: a7c3e9f1-2b4d-4e6a-8c10-5d7f9b1e3a20\r\nMIME-Version: 1.0\r\nContent-Type: text/plain\r\n\r\nClick here.\r\n";
+
+        private readonly VendorServerFixture vendorServer;
+
+        public OutlookHostTests(VendorServerFixture vendorServer)
+        {
+            this.vendorServer = vendorServer;
+            vendorServer.WriteOverrideIni();
+            new StoreInDataDir(ProductPathSymbolicName.DATADIR_licenseDOTtxt).WriteString(Key);
+            new PhishAlertSettingStore().Write(new Configuration.Structs.PhishAlertSetting((Configuration.Structs.PabInitializeJsonStruct)new ApiAccess().ApiCall(ApiAccess.ApiType.AddinInitialized, Key).Data));
+        }
+
+        [Fact]
+        public void AReportedSimulatedPhishingMailGoesToDeletedItems()
+        {
+            var dataDirectoryPath = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            var mailFilePath = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".eml");
+            File.WriteAllText(mailFilePath, Mail);
+            var startInfo = new ProcessStartInfo("mono", $"\"{new DirectoryOfThisModule().GetDirectoryOfThisModule()}OutlookHost.exe\" \"{mailFilePath}\" explorer --data \"{dataDirectoryPath}\" --answer report") { UseShellExecute = false, RedirectStandardOutput = true };
+            using (var process = Process.Start(startInfo))
+            {
+                var output = process.StandardOutput.ReadToEnd();
+                process.WaitForExit();
+
+                Assert.Equal(0, process.ExitCode);
+                Assert.Contains("Congratulations!", output);
+            }
+
+            Assert.Contains("/outlook_exe/report_simulated", vendorServer.ReadLog());
+            Assert.True(File.Exists(Path.Combine(dataDirectoryPath, "DeletedItems", Path.GetFileName(mailFilePath))));
+            Assert.Empty(Directory.GetFiles(Path.Combine(dataDirectoryPath, "Outbox")));
+            Directory.Delete(dataDirectoryPath, true);
+            File.Delete(mailFilePath);
+        }
+    }
+}
