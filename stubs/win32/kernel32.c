@@ -242,19 +242,9 @@ static BOOL fill_process_entry(snapshot *taken, PROCESSENTRY32W *entry)
     for (; taken->position < taken->count; taken->position++)
     {
         pid_t pid = taken->pids[taken->position];
-        char path[PATH_MAX], line[512];
-        snprintf(path, sizeof path, "/proc/%d/stat", (int)pid);
-        FILE *file = fopen(path, "r");
-        if (file == NULL)
-        {
-            continue;
-        }
-        char *read = fgets(line, sizeof line, file);
-        fclose(file);
-        /* The parent pid follows ") <state> " after the command name, which may hold spaces. */
-        char *afterName = read ? strrchr(line, ')') : NULL;
-        int parentPid = 0;
-        if (afterName == NULL || sscanf(afterName + 1, " %*c %d", &parentPid) != 1)
+        char path[PATH_MAX];
+        int parentPid = parent_pid_of(pid);
+        if (parentPid < 0)
         {
             continue;
         }
@@ -263,7 +253,7 @@ static BOOL fill_process_entry(snapshot *taken, PROCESSENTRY32W *entry)
         {
             /* Another user's process: its name is all that can be read. */
             snprintf(path, sizeof path, "/proc/%d/comm", (int)pid);
-            file = fopen(path, "r");
+            FILE *file = fopen(path, "r");
             if (file == NULL || fgets(path, sizeof path, file) == NULL)
             {
                 path[0] = 0;

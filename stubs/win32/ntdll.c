@@ -34,19 +34,8 @@ int32_t NtQueryInformationProcess(HANDLE process, int informationClass, void *in
         return STATUS_INVALID_HANDLE;
     }
 
-    char path[64], line[512];
-    snprintf(path, sizeof path, "/proc/%d/stat", (int)pid);
-    FILE *file = fopen(path, "r");
-    if (file == NULL)
-    {
-        return STATUS_INVALID_HANDLE;
-    }
-    char *read = fgets(line, sizeof line, file);
-    fclose(file);
-    /* The parent pid follows ") <state> " after the command name, which may hold spaces. */
-    char *afterName = read ? strrchr(line, ')') : NULL;
-    int parentPid = 0;
-    if (afterName == NULL || sscanf(afterName + 1, " %*c %d", &parentPid) != 1)
+    int parentPid = parent_pid_of(pid);
+    if (parentPid < 0)
     {
         return STATUS_INVALID_HANDLE;
     }

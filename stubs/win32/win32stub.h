@@ -51,6 +51,28 @@ static inline pid_t pid_from_process_handle(HANDLE handle)
     return 0;
 }
 
+/* The parent's pid from /proc/<pid>/stat, or -1 when the process is gone. */
+static inline int parent_pid_of(pid_t pid)
+{
+    char path[64], line[512];
+    snprintf(path, sizeof path, "/proc/%d/stat", (int)pid);
+    FILE *file = fopen(path, "r");
+    if (file == NULL)
+    {
+        return -1;
+    }
+    char *read = fgets(line, sizeof line, file);
+    fclose(file);
+    /* The parent pid follows ") <state> " after the command name, which may hold spaces. */
+    char *afterName = read ? strrchr(line, ')') : NULL;
+    int parentPid;
+    if (afterName == NULL || sscanf(afterName + 1, " %*c %d", &parentPid) != 1)
+    {
+        return -1;
+    }
+    return parentPid;
+}
+
 /* UTF-16 to UTF-8, cut to the buffer; surrogate pairs are joined. */
 static inline void utf16_to_utf8(const WCHAR *text, char *buffer, size_t size)
 {
