@@ -1,7 +1,7 @@
 // Stand-in for Add-in Express's AddinExpress.MSO, with only the members that the add-in and the
 // stand-in Outlook host use. This file holds the add-in module: the add-in derives from it, and
 // the stand-in Outlook host drives it through ConnectToHost, ClickRibbonButton,
-// RaiseExplorerSelectionChange and DisconnectFromHost.
+// GetRibbonButtonCaptions, RaiseExplorerSelectionChange and DisconnectFromHost.
 
 using System;
 using System.Collections.Generic;
@@ -148,11 +148,7 @@ namespace AddinExpress.MSO
         /// </summary>
         public bool ClickRibbonButton(string id, object context)
         {
-            ADXRibbonButton button = Components<ADXRibbonButton>().FirstOrDefault(b => b.Id == id);
-            if (button == null)
-            {
-                throw new ArgumentException("No ribbon button has the Id '" + id + "'.", nameof(id));
-            }
+            ADXRibbonButton button = RibbonButton(id);
             if (button.Parent is ADXRibbonContextMenu)
             {
                 // A context menu button is only reachable by opening the menu, which makes Office
@@ -165,6 +161,19 @@ namespace AddinExpress.MSO
             }
             button.RaiseOnClick(new RibbonControl(id, context));
             return true;
+        }
+
+        /// <summary>Host-facing: the caption of the button with this Id, and that of the group or context menu holding it.</summary>
+        public string[] GetRibbonButtonCaptions(string id)
+        {
+            ADXRibbonButton button = RibbonButton(id);
+            return new[] { button.Caption, button.Parent?.Caption };
+        }
+
+        private ADXRibbonButton RibbonButton(string id)
+        {
+            return Components<ADXRibbonButton>().FirstOrDefault(b => b.Id == id)
+                ?? throw new ArgumentException("No ribbon button has the Id '" + id + "'.", nameof(id));
         }
 
         /// <summary>Host-facing: the selection in this Explorer changed.</summary>

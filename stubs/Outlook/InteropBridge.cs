@@ -7,12 +7,18 @@
 // object, int for an Outlook enum), names the interface it stands in for with [InteropInterface],
 // and New<T> makes, at run time, a subclass of it that also implements PhishAlert.dll's interface:
 // each interface member calls the inherited public member of the same name and parameter count.
+//
+// In Outlook these objects are COM objects, and the add-in releases them with
+// Marshal.ReleaseComObject. Mono's refuses every managed object, and Mono cannot make a managed
+// object a COM object, so PlayComRelease patches it (Harmony) to play COM's part for these objects.
 
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Reflection.Emit;
+using System.Runtime.InteropServices;
+using HarmonyLib;
 
 namespace OutlookHost
 {
@@ -61,6 +67,31 @@ namespace OutlookHost
                 }
             }
             return (T)Activator.CreateInstance(bridge, args);
+        }
+
+        /// <summary>
+        /// From now on Marshal.ReleaseComObject returns 0 for an object made by New, as releasing
+        /// the last reference to a COM object does, and leaves the object usable: the add-in
+        /// holds no other reference that Outlook would count. Every other object goes to Mono's.
+        /// </summary>
+        public static void PlayComRelease()
+        {
+            new Harmony("OutlookHost.InteropBridge").Patch(
+                AccessTools.Method(typeof(Marshal), nameof(Marshal.ReleaseComObject)),
+                prefix: new HarmonyMethod(typeof(InteropBridge), nameof(ReleaseComObjectPrefix)));
+        }
+
+        private static bool ReleaseComObjectPrefix(object o, ref int __result)
+        {
+            lock (Bridges)
+            {
+                if (o == null || !Bridges.ContainsValue(o.GetType()))
+                {
+                    return true;
+                }
+            }
+            __result = 0;
+            return false;
         }
 
         private static Type Build(Type standIn)

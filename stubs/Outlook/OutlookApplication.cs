@@ -1,5 +1,7 @@
 // Stand-in for Outlook's Application object (_Application), with only the members the add-in
-// calls: the version, the active explorer and inspector, and no LanguageSettings.
+// calls: the version, the active explorer and inspector, and the language settings.
+
+using System.Runtime.CompilerServices;
 
 namespace OutlookHost
 {
@@ -18,12 +20,7 @@ namespace OutlookHost
 
         public string Version => "16.0.0.0";
 
-        /// <summary>
-        /// Null, as in an Outlook that exposes no language settings: the add-in then takes 0 (no
-        /// Office language). An object here would go to Marshal.ReleaseComObject, which throws for
-        /// a managed object under Mono.
-        /// </summary>
-        public object LanguageSettings => null;
+        public object LanguageSettings { get; } = InteropBridge.New<OutlookLanguageSettings>();
 
         public object ActiveExplorer()
         {
@@ -34,5 +31,20 @@ namespace OutlookHost
         {
             return inspector;
         }
+    }
+
+    /// <summary>The languages of an English Office: every kind the add-in asks for is en-US.</summary>
+    [InteropInterface("Microsoft.Office.Core.LanguageSettings")]
+    public class OutlookLanguageSettings
+    {
+        private const int EnglishUnitedStates = 1033;
+
+        protected OutlookLanguageSettings()
+        {
+        }
+
+        /// <param name="Id">An MsoAppLanguageID.</param>
+        [IndexerName("LanguageID")]
+        public int this[int Id] => EnglishUnitedStates;
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for Outlook's Folder (MAPIFolder) with its Items, current View and Store, with only the
-// members the add-in calls: the Inbox, a mail folder of an Exchange store shown in a table view.
+// members the add-in calls: the Inbox, a mail folder (of mail and meeting items) of an Exchange
+// store shown in a table view.
 
 using System;
 using System.Collections;
@@ -30,19 +31,19 @@ namespace OutlookHost
 
         public object Store { get; } = InteropBridge.New<OutlookStore>();
 
-        internal void Add(OutlookMailItem item)
+        internal void Add(OutlookItem item)
         {
             items.List.Add(item);
         }
 
-        internal void Remove(OutlookMailItem item)
+        internal void Remove(OutlookItem item)
         {
             items.List.Remove(item);
         }
 
         internal bool Contains(object item)
         {
-            return item is OutlookMailItem mail && items.List.Contains(mail);
+            return item is OutlookItem each && items.List.Contains(each);
         }
     }
 
@@ -58,7 +59,7 @@ namespace OutlookHost
             this.folder = folder;
         }
 
-        internal List<OutlookMailItem> List { get; } = new List<OutlookMailItem>();
+        internal List<OutlookItem> List { get; } = new List<OutlookItem>();
 
         /// <summary>
         /// A new, unsaved mail item (Type an OlItemType; omitted means mail). Outlook does not put
@@ -75,7 +76,7 @@ namespace OutlookHost
 
         public IEnumerator GetEnumerator()
         {
-            return new List<OutlookMailItem>(List).GetEnumerator();
+            return new List<OutlookItem>(List).GetEnumerator();
         }
     }
 

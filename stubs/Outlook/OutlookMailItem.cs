@@ -1,6 +1,6 @@
 // Stand-in for Outlook's MailItem (and its PropertyAccessor), with only the members the add-in
-// calls. A received mail is read from an .eml file with MimeKit; a new one (Forward, Items.Add)
-// lives in memory until Send writes it to the Outbox folder as an .eml.
+// calls. A received mail is read from an .eml file (OutlookItem.Load); a new one (Forward,
+// Items.Add, ForwardAsVcal) lives in memory until Send writes it to the Outbox folder as an .eml.
 
 using System;
 using System.IO;
@@ -13,51 +13,36 @@ using MimeKit;
 namespace OutlookHost
 {
     [InteropInterface("Microsoft.Office.Interop.Outlook.MailItem")]
-    public class OutlookMailItem
+    public class OutlookMailItem : OutlookItem
     {
         // OlBodyFormat values.
         private const int FormatPlain = 1;
         private const int FormatHtml = 2;
 
-        private readonly OutlookNameSpace session;
-        private readonly OutlookFolder parent;
-        // The .eml the item was read from (in the Inbox folder on disk); null for a new item.
-        private string filePath;
         // The text and HTML bodies are kept side by side, as Outlook keeps both renderings.
         private string body = string.Empty;
         private string htmlBody = string.Empty;
 
         /// <summary>A new, unsent item, as Items.Add and Forward make.</summary>
         protected OutlookMailItem(OutlookNameSpace session, OutlookFolder parent)
+            : base(session, parent)
         {
-            this.session = session;
-            this.parent = parent;
             // Outlook's default format for new mail.
             BodyFormat = FormatHtml;
             Attachments = InteropBridge.New<OutlookAttachments>();
             PropertyAccessor = InteropBridge.New<OutlookPropertyAccessor>((string)null);
         }
 
-        /// <summary>A received mail, read from an .eml file.</summary>
-        public static OutlookMailItem Load(OutlookNameSpace session, OutlookFolder parent, string emlPath)
+        protected override void Read(MimeMessage message)
         {
-            MimeMessage message = MimeMessage.Load(emlPath);
-            var item = InteropBridge.New<OutlookMailItem>(session, parent);
-            item.filePath = emlPath;
-            item.Sent = true;
-            item.Subject = message.Subject ?? string.Empty;
-            MailboxAddress from = message.From.Mailboxes.FirstOrDefault();
-            item.SenderName = from == null ? string.Empty : (string.IsNullOrEmpty(from.Name) ? from.Address : from.Name);
-            item.To = string.Join("; ", message.To.Mailboxes.Select(m => m.Address));
-            item.BodyFormat = message.HtmlBody != null ? FormatHtml : FormatPlain;
-            item.body = message.TextBody ?? TextFromHtml(message.HtmlBody ?? string.Empty);
-            item.htmlBody = message.HtmlBody ?? HtmlFromText(item.body);
+            To = string.Join("; ", message.To.Mailboxes.Select(m => m.Address));
+            BodyFormat = message.HtmlBody != null ? FormatHtml : FormatPlain;
+            body = message.TextBody ?? TextFromHtml(message.HtmlBody ?? string.Empty);
+            htmlBody = message.HtmlBody ?? HtmlFromText(body);
             foreach (MimeEntity entity in message.Attachments)
             {
-                item.Attachments.AddAttachment(AttachmentName(entity), EntityBytes(entity));
+                Attachments.AddAttachment(AttachmentName(entity), EntityBytes(entity));
             }
-            item.PropertyAccessor = InteropBridge.New<OutlookPropertyAccessor>(TransportHeaders(File.ReadAllText(emlPath)));
-            return item;
         }
 
         /// <summary>
@@ -65,10 +50,6 @@ namespace OutlookHost
         /// (OutlookReflection.GetObjectClass) and unboxes it as its OlObjectClass.
         /// </summary>
         public object Class => InteropBridge.EnumValue("Microsoft.Office.Interop.Outlook.OlObjectClass", 43);
-
-        public object Session => session;
-
-        public object Parent => parent;
 
         public OutlookAttachments Attachments { get; }
 
@@ -104,8 +85,6 @@ namespace OutlookHost
             }
         }
 
-        public string Subject { get; set; } = string.Empty;
-
         public string BCC { get; set; } = string.Empty;
 
         public string To { get; set; } = string.Empty;
@@ -115,45 +94,12 @@ namespace OutlookHost
         /// <summary>OlBodyFormat: 1 plain, 2 HTML, 3 rich text.</summary>
         public int BodyFormat { get; set; }
 
-        public string SenderName { get; private set; } = string.Empty;
-
-        public bool Sent { get; private set; }
-
-        public OutlookPropertyAccessor PropertyAccessor { get; private set; }
-
         public object SendUsingAccount => session.Account;
-
-        /// <summary>Moves the item to Deleted Items: its .eml goes to the DeletedItems folder.</summary>
-        public void Delete()
-        {
-            string target = Path.Combine(session.DeletedItemsPath, filePath != null ? Path.GetFileName(filePath) : NewFileName());
-            if (filePath != null)
-            {
-                File.Copy(filePath, target, true);
-                File.Delete(filePath);
-                filePath = target;
-            }
-            else
-            {
-                File.WriteAllBytes(target, ToMime());
-            }
-            parent.Remove(this);
-            Console.WriteLine("Outlook: moved the mail '" + Subject + "' to Deleted Items (" + target + ").");
-        }
 
         /// <summary>There is no window to show; the host only says what Outlook would show.</summary>
         public void Display(object Modal)
         {
             Console.WriteLine("Outlook: would display the mail '" + Subject + "' (To '" + To + "') in an inspector window.");
-        }
-
-        /// <summary>
-        /// Writes the item's MIME to Path, whatever Type asks for: no .msg writer here, so olMSG,
-        /// olMSGUnicode and olRFC822 all give plain MIME.
-        /// </summary>
-        public void SaveAs(string Path, object Type)
-        {
-            File.WriteAllBytes(Path, ToMime());
         }
 
         /// <summary>A new item with the original's subject, body and attachments and no recipients.</summary>
@@ -193,11 +139,11 @@ namespace OutlookHost
         }
 
         /// <summary>The received mail's own file, or the new item built as MIME.</summary>
-        private byte[] ToMime()
+        protected override byte[] ToMime()
         {
             if (filePath != null)
             {
-                return File.ReadAllBytes(filePath);
+                return base.ToMime();
             }
             var message = new MimeMessage();
             message.From.Add(new MailboxAddress(session.UserName, session.UserAddress));
@@ -228,25 +174,6 @@ namespace OutlookHost
             {
                 list.Add(MailboxAddress.Parse(address));
             }
-        }
-
-        private static string NewFileName()
-        {
-            return DateTime.Now.ToString("yyyyMMdd-HHmmss-fff") + ".eml";
-        }
-
-        /// <summary>
-        /// The header block of the .eml with CRLF line ends, as PR_TRANSPORT_MESSAGE_HEADERS holds
-        /// it. A mail without a Received: header never crossed a mail server (a draft, a message
-        /// saved locally), and Outlook has no transport headers for such an item: null.
-        /// </summary>
-        private static string TransportHeaders(string eml)
-        {
-            string text = eml.Replace("\r\n", "\n");
-            int end = text.IndexOf("\n\n", StringComparison.Ordinal);
-            string headers = (end < 0 ? text : text.Substring(0, end + 1)).Replace("\n", "\r\n");
-            bool received = Regex.IsMatch(headers, @"^Received:", RegexOptions.Multiline | RegexOptions.IgnoreCase);
-            return received ? headers + "\r\n" : null;
         }
 
         private static string AttachmentName(MimeEntity entity)

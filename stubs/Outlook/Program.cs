@@ -55,12 +55,13 @@ namespace OutlookHost
                 return 2;
             }
 
+            InteropBridge.PlayComRelease();
             string dataDirectory = options.TryGetValue("data", out string data) ? data : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "OutlookHost.data");
             var session = InteropBridge.New<OutlookNameSpace>(dataDirectory, UserName, UserAddress);
             // The mail arrives in the Inbox as a copy, so deleting it leaves the given file alone.
             string inboxFile = Path.Combine(session.InboxPath, Path.GetFileName(positional[0]));
             File.Copy(positional[0], inboxFile, true);
-            OutlookMailItem mail = OutlookMailItem.Load(session, session.Inbox, inboxFile);
+            OutlookItem mail = OutlookItem.Load(session, session.Inbox, inboxFile);
             session.Inbox.Add(mail);
             var explorer = InteropBridge.New<OutlookExplorer>(session.Inbox);
             explorer.Select(mail);
@@ -79,7 +80,8 @@ namespace OutlookHost
             answerer.Start();
             // In Outlook the context menu's context is the selection; a ribbon's is its window.
             object context = mode == "inspector" ? (object)inspector : mode == "context" ? explorer.Selection : explorer;
-            Console.WriteLine("Outlook: the user clicks the Phish Alert button (" + mode + ").");
+            string[] captions = module.GetRibbonButtonCaptions(ButtonIds[mode]);
+            Console.WriteLine("Outlook: the user clicks the Phish Alert button '" + captions[0] + "'" + (mode == "context" ? " in the context menu" : " in the group '" + captions[1] + "'") + " (" + mode + ").");
             if (!module.ClickRibbonButton(ButtonIds[mode], context))
             {
                 Console.WriteLine("Outlook: the button is disabled; nothing happened.");

@@ -21,36 +21,58 @@ namespace Security.Tests
             + "X-PHISH-CRID: a7c3e9f1-2b4d-4e6a-8c10-5d7f9b1e3a20\r\nMIME-Version: 1.0\r\nContent-Type: text/plain\r\n\r\nClick here.\r\n";
 
         private readonly VendorServerFixture vendorServer;
+        private readonly Configuration.Structs.PabInitializeJsonStruct settings;
 
         public OutlookHostTests(VendorServerFixture vendorServer)
         {
             this.vendorServer = vendorServer;
             vendorServer.WriteOverrideIni();
             new StoreInDataDir(ProductPathSymbolicName.DATADIR_licenseDOTtxt).WriteString(Key);
-            new PhishAlertSettingStore().Write(new Configuration.Structs.PhishAlertSetting((Configuration.Structs.PabInitializeJsonStruct)new ApiAccess().ApiCall(ApiAccess.ApiType.AddinInitialized, Key).Data));
+            settings = (Configuration.Structs.PabInitializeJsonStruct)new ApiAccess().ApiCall(ApiAccess.ApiType.AddinInitialized, Key).Data;
+            new PhishAlertSettingStore().Write(new Configuration.Structs.PhishAlertSetting(settings));
         }
 
         [Fact]
         public void AReportedSimulatedPhishingMailGoesToDeletedItems()
         {
-            var dataDirectoryPath = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            var output = RunHostAndReport(Mail, out var dataDirectoryPath, out var mailFileName);
+
+            Assert.Contains("Congratulations!", output);
+            Assert.Contains("/outlook_exe/report_simulated", vendorServer.ReadLog());
+            Assert.True(File.Exists(Path.Combine(dataDirectoryPath, "DeletedItems", mailFileName)));
+            Assert.Empty(Directory.GetFiles(Path.Combine(dataDirectoryPath, "Outbox")));
+            Directory.Delete(dataDirectoryPath, true);
+        }
+
+        [Fact]
+        public void AReportedRealPhishingMailIsForwardedAndGoesToDeletedItems()
+        {
+            var output = RunHostAndReport(Mail.Replace("X-PHISH-CRID", "X-Other"), out var dataDirectoryPath, out var mailFileName);
+
+            Assert.Contains(settings.message_report_non_pst, output);
+            Assert.DoesNotContain("could not be sent", output);
+            Assert.Single(Directory.GetFiles(Path.Combine(dataDirectoryPath, "Outbox")));
+            Assert.True(File.Exists(Path.Combine(dataDirectoryPath, "DeletedItems", mailFileName)));
+            Directory.Delete(dataDirectoryPath, true);
+        }
+
+        /// <summary>Runs the stand-in Outlook on the mail, answering Report; returns what it printed.</summary>
+        private static string RunHostAndReport(string mail, out string dataDirectoryPath, out string mailFileName)
+        {
+            dataDirectoryPath = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
             var mailFilePath = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".eml");
-            File.WriteAllText(mailFilePath, Mail);
+            mailFileName = Path.GetFileName(mailFilePath);
+            File.WriteAllText(mailFilePath, mail);
             var startInfo = new ProcessStartInfo("mono", $"\"{new DirectoryOfThisModule().GetDirectoryOfThisModule()}OutlookHost.exe\" \"{mailFilePath}\" explorer --data \"{dataDirectoryPath}\" --answer report") { UseShellExecute = false, RedirectStandardOutput = true };
             using (var process = Process.Start(startInfo))
             {
                 var output = process.StandardOutput.ReadToEnd();
                 process.WaitForExit();
+                File.Delete(mailFilePath);
 
                 Assert.Equal(0, process.ExitCode);
-                Assert.Contains("Congratulations!", output);
+                return output;
             }
-
-            Assert.Contains("/outlook_exe/report_simulated", vendorServer.ReadLog());
-            Assert.True(File.Exists(Path.Combine(dataDirectoryPath, "DeletedItems", Path.GetFileName(mailFilePath))));
-            Assert.Empty(Directory.GetFiles(Path.Combine(dataDirectoryPath, "Outbox")));
-            Directory.Delete(dataDirectoryPath, true);
-            File.Delete(mailFilePath);
         }
     }
 }
