@@ -26,7 +26,9 @@ namespace Security.Tests
             freePortFinder.Stop();
 
             LogFilePath = Path.Combine(Path.GetTempPath(), "VendorServer-" + Guid.NewGuid() + ".log");
-            var startInfo = new ProcessStartInfo("mono", $"\"{new DirectoryOfThisModule().GetDirectoryOfThisModule()}VendorServer.exe\" {Port} \"{LogFilePath}\"") { UseShellExecute = false, RedirectStandardOutput = true };
+            // From stubs/VendorServer/bin/, as the README starts it; this folder is tests/Security.Tests/bin/Debug/.
+            var serverPath = Path.GetFullPath(Path.Combine(new DirectoryOfThisModule().GetDirectoryOfThisModule(), "..", "..", "..", "..", "stubs", "VendorServer", "bin", "VendorServer.exe"));
+            var startInfo = new ProcessStartInfo("mono", $"\"{serverPath}\" {Port} \"{LogFilePath}\"") { UseShellExecute = false, RedirectStandardOutput = true };
             process = Process.Start(startInfo);
             var firstLine = process.StandardOutput.ReadLine();
             if (firstLine == null || !firstLine.StartsWith("VendorServer listening"))

@@ -21,7 +21,7 @@ namespace InstallerHelperUI
 
             using (var form = new Form { Text = title, FormBorderStyle = FormBorderStyle.FixedDialog, StartPosition = FormStartPosition.CenterScreen, MaximizeBox = false, MinimizeBox = false, TopMost = true, AutoSize = true, AutoSizeMode = AutoSizeMode.GrowAndShrink })
             {
-                var layout = new FlowLayoutPanel { FlowDirection = FlowDirection.TopDown, AutoSize = true, Padding = new Padding(12) };
+                var layout = new FlowLayoutPanel { FlowDirection = FlowDirection.TopDown, WrapContents = false, AutoSize = true, Padding = new Padding(12) };
                 var promptLabel = new Label { Text = prompt, MaximumSize = new System.Drawing.Size(BoxWidth, 0), AutoSize = true };
                 var licenseKeyTextBox = new TextBox { Text = defaultLicenseKey ?? string.Empty, Width = BoxWidth };
                 var buttons = new FlowLayoutPanel { FlowDirection = FlowDirection.RightToLeft, Width = BoxWidth, AutoSize = true };
