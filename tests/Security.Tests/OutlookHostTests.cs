@@ -51,6 +51,7 @@ namespace Security.Tests
 
             Assert.Contains(settings.message_report_non_pst, output);
             Assert.DoesNotContain("could not be sent", output);
+            Assert.Contains("Attachments: phish_alert_iocp_v2.1.0.eml, ", output);
             Assert.Single(Directory.GetFiles(Path.Combine(dataDirectoryPath, "Outbox")));
             Assert.True(File.Exists(Path.Combine(dataDirectoryPath, "DeletedItems", mailFileName)));
             Directory.Delete(dataDirectoryPath, true);

@@ -126,7 +126,7 @@ namespace PhishAlert.OP
 
             msg.Body = bodyBuilder.ToMessageBody();
             var memoryStream = new MemoryStream();
-            msg.WriteTo(memoryStream);
+            msg.WriteTo(new FormatOptions { NewLineFormat = NewLineFormat.Dos }, memoryStream);
             memoryStream.Position = 0;
             string msgFileContent = new StreamReader(memoryStream).ReadToEnd();
 
