@@ -84,14 +84,15 @@ namespace Internationalization
                 {
                     string translatedStringInLanguage = this.translatedStringsXml.GetTranslatedString(this.languageID, stringID.ToString());
 
+                    // A missing translation keeps the English text, and the gap is logged.
                     if (string.IsNullOrEmpty(translatedStringInLanguage))
                     {
                         Logger.Error(string.Format("StringID {0} languageID {1} is not translated.", stringID, this.languageID));
                     }
-
-                    // A missing translation returns null here instead of the English text, and the
-                    // gap is only logged.
-                    translatedString = translatedStringInLanguage;
+                    else
+                    {
+                        translatedString = translatedStringInLanguage;
+                    }
                 }
             }
             catch (Exception exception)

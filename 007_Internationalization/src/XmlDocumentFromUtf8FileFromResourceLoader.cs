@@ -28,8 +28,8 @@ namespace Internationalization
                 byte[] buffer = new byte[stream.Length];
                 stream.Read(buffer, 0, buffer.Length);
                 // Decoding as UTF-8 before LoadXml keeps the parse independent of any encoding
-                // declared in the file.
-                string translatedString = Encoding.UTF8.GetString(buffer);
+                // declared in the file; a byte-order mark is no part of the text.
+                string translatedString = Encoding.UTF8.GetString(buffer).TrimStart('\uFEFF');
                 xmlDocument = new XmlDocument();
                 xmlDocument.LoadXml(translatedString);
 

@@ -32,8 +32,8 @@ namespace Troubleshooter.Product
             }
             catch (Exception exception)
             {
-                // On failure the bare path is returned without a trailing newline, so the next
-                // entry runs on the same line of the output.
+                // On failure the bare path is returned, still on a line of its own.
+                retVal = filePath + Environment.NewLine;
                 Logger.Error(exception);
             }
 

@@ -31,11 +31,18 @@ namespace Troubleshooter.Product
                 new ProductProcesses().Stop();
             }
 
-            new LogLevelSetter_InFileLoggerConfigXml().SetLogLevel(LogLevel.Information);
-
-            if (processesMustToBeStopped_BeforeConfigChange)
+            // The processes are started again even when the write fails, so the product does not
+            // stay down.
+            try
             {
-                new ProductProcesses().Start();
+                new LogLevelSetter_InFileLoggerConfigXml().SetLogLevel(LogLevel.Information);
+            }
+            finally
+            {
+                if (processesMustToBeStopped_BeforeConfigChange)
+                {
+                    new ProductProcesses().Start();
+                }
             }
         }
 
@@ -71,12 +78,17 @@ namespace Troubleshooter.Product
                 new ProductProcesses().Stop();
             }
 
-            new LogLevelSetter_InFileLoggerConfigXml().SetLogLevel(LogLevel.Debug, daysToKeepVerboseLogEnabled);
-
-            //Start processes regardless of parameter passed by doNotRestart. The flag is meant to stop processes, not to not-start processes.
-            if (processesMustToBeStopped_BeforeConfigChange)
+            try
             {
-                new ProductProcesses().Start();
+                new LogLevelSetter_InFileLoggerConfigXml().SetLogLevel(LogLevel.Debug, daysToKeepVerboseLogEnabled);
+            }
+            finally
+            {
+                //Start processes regardless of parameter passed by doNotRestart. The flag is meant to stop processes, not to not-start processes.
+                if (processesMustToBeStopped_BeforeConfigChange)
+                {
+                    new ProductProcesses().Start();
+                }
             }
         }
     }

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Reflection;
+using System.Xml;
 using BrandingNS;
 using Configuration.KsatInstance;
 using Configuration.Store;
@@ -107,6 +109,22 @@ namespace Security.Tests
                 Assert.False(string.IsNullOrEmpty(new I18n("de").Get(stringID)));
                 Assert.False(string.IsNullOrEmpty(new I18n("en").Get(stringID)));
             }
+
+            // A text that has no German entry is shown in English.
+            var texts = (XmlDocument)typeof(TranslatedStringsXml).GetField("XmlDocument", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            var germanTexts = texts.SelectSingleNode("/Data/Languages/Language[@ID='de']");
+            var german = germanTexts.RemoveChild(germanTexts.SelectSingleNode("String[@ID='ErrorSendingEmail']"));
+            try
+            {
+                Assert.Equal("The report could not be sent: ", new I18n("de").Get(StringID.ErrorSendingEmail));
+            }
+            finally
+            {
+                germanTexts.AppendChild(german);
+            }
+
+            // The texts' file may be saved with a byte-order mark.
+            Assert.NotNull(XmlDocumentFromUtf8FileFromResourceLoader.LoadP(typeof(ConfigurationTests).Assembly, "Security.Tests.ByteOrderMark.xml"));
         }
     }
 

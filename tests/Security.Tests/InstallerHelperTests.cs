@@ -1,4 +1,6 @@
+using System.Diagnostics;
 using System.IO;
+using System.Threading.Tasks;
 using BrandingNS;
 using InstallerHelper;
 using Xunit;
@@ -39,6 +41,22 @@ namespace Security.Tests
 
             Assert.False(File.Exists(LicenseFilePath));
             Assert.Contains("POST /api/v1/phishalert/addin_installed", vendorServer.ReadLog());
+        }
+
+        [Fact]
+        public void ACancelInTheKeyBoxEndsEvenAnOfflineInstall()
+        {
+            var install = Task.Run(() => PoecTests.RunPoec("InstallerHelper --Install --AllowOffline \\\"1\\\""));
+            // The box waits for its user, as Escape is its Cancel.
+            using (var user = Process.Start("xdotool", "search --sync --name \"QuadaVia Phish Alert Button\" sleep 1 key --window %1 Escape"))
+            {
+                user.WaitForExit();
+            }
+
+            Assert.True(install.Wait(60 * 1000));
+            Assert.Equal(1, install.Result.ExitCode);
+            Assert.Contains("The installation was canceled.", install.Result.Stderr);
+            Assert.False(File.Exists(LicenseFilePath));
         }
 
         [Fact]

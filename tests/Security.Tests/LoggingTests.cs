@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using Logging.Api;
 using Logging.Backend;
 using Logging.OP;
@@ -48,6 +49,24 @@ namespace Security.Tests
             Assert.Equal(100, heldLines.Length);
             Assert.EndsWith("held 51.", heldLines.First());
             Assert.EndsWith("held 150.", heldLines.Last());
+        }
+
+        [Fact]
+        public void LinesLoggedFromTwoThreadsAreEachWrittenOnce()
+        {
+            var logger = new ToFileLogger(filePath);
+
+            Parallel.For(0, 2, thread =>
+            {
+                for (var i = 0; i < 500; i++)
+                {
+                    logger.Information("line " + thread + "-" + i + ".");
+                }
+            });
+
+            var texts = File.ReadAllLines(filePath).Select(line => line.Substring(line.LastIndexOf("line ", StringComparison.Ordinal))).ToArray();
+            Assert.Equal(1000, texts.Length);
+            Assert.Equal(1000, texts.Distinct().Count());
         }
 
         [Fact]

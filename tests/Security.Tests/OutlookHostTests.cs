@@ -57,6 +57,18 @@ namespace Security.Tests
             Directory.Delete(dataDirectoryPath, true);
         }
 
+        [Fact]
+        public void AMailThatCanNotBeReportedStaysInTheInbox()
+        {
+            OverrideIni.Write("NonAutoupdate_BaseUri=http://127.0.0.1:1/api/v1/phishalert/");
+
+            RunHostAndReport(Mail.Replace("X-PHISH-CRID", "X-Other"), out var dataDirectoryPath, out var mailFileName);
+
+            Assert.False(File.Exists(Path.Combine(dataDirectoryPath, "DeletedItems", mailFileName)));
+            Assert.Empty(Directory.GetFiles(Path.Combine(dataDirectoryPath, "Outbox")));
+            Directory.Delete(dataDirectoryPath, true);
+        }
+
         /// <summary>Runs the stand-in Outlook on the mail, answering Report; returns what it printed.</summary>
         private static string RunHostAndReport(string mail, out string dataDirectoryPath, out string mailFileName)
         {

@@ -64,6 +64,7 @@ namespace Security.Tests
             Assert.Equal("MIME-Version: 1.0\r\nSubject: s\r\n\r\nbody", remover.RemoveHeader(mime, "Content-Type"));
             Assert.Equal(mime, remover.RemoveHeader(mime, "MIME-Version"));
             Assert.Equal(mime, remover.RemoveHeader(mime, "content-type"));
+            Assert.Equal("A: 1\r\nB: 2\r\nX-A: 3\r\n", remover.RemoveHeader("A: 1\r\nX-A: 3\r\nB: 2\r\nX-A: 3\r\n", "X-A"));
 
             var eml = "From: a\r\nContent-Type: application/ms-tnef; name=\"winmail.dat\"\r\nContent-Transfer-Encoding: binary\r\nContent-Type: text/plain\r\n\r\nx";
             Assert.Equal("From: a\r\n\r\nx", new FromEml_ContentMinusRemover().RemoveContentMinus(eml));

@@ -11,9 +11,11 @@ namespace Security.Tests
         internal static (int ExitCode, string Stderr) RunPoec(string arguments)
         {
             var poecPath = new DirectoryOfThisModule().GetDirectoryOfThisModule() + "poec.exe";
-            var startInfo = new ProcessStartInfo("mono", "\"" + poecPath + "\" " + arguments) { UseShellExecute = false, RedirectStandardError = true };
+            // No one answers on standard input: a message box takes its first button.
+            var startInfo = new ProcessStartInfo("mono", "\"" + poecPath + "\" " + arguments) { UseShellExecute = false, RedirectStandardError = true, RedirectStandardInput = true };
             using (var process = Process.Start(startInfo))
             {
+                process.StandardInput.Close();
                 var stderr = process.StandardError.ReadToEnd();
                 process.WaitForExit();
                 return (process.ExitCode, stderr);

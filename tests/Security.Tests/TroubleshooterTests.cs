@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
+using BrandingNS;
 using Logging.Api;
 using Logging.Settings;
 using Logging.Shared;
@@ -25,6 +27,23 @@ namespace Security.Tests
 
             enabler.Enable(3, false);
             Assert.False(enabler.ProcessesWereRestarted);
+
+            // A level that can't be written still starts the stopped product again.
+            new LoggerSettingsStore().Save(new LoggerSettings { Level = LogLevel.Information });
+            var settingsFilePath = Path.Combine(new ProductPaths().GetDirectoryPath(ProductPathSymbolicName.DATADIR_Config), "loggersettings.xml");
+            File.Delete(settingsFilePath);
+            Directory.CreateDirectory(settingsFilePath);
+            var logFilePath = Path.Combine(new ProductPaths().GetDirectoryPath(ProductPathSymbolicName.DATADIR_DebugLogs), Process.GetCurrentProcess().ProcessName + ".log");
+            var lengthBefore = File.Exists(logFilePath) ? new FileInfo(logFilePath).Length : 0;
+            try
+            {
+                Assert.ThrowsAny<Exception>(() => enabler.Enable(3, false));
+            }
+            finally
+            {
+                Directory.Delete(settingsFilePath);
+            }
+            Assert.Contains("Could not start the service 'poeopmanager'", File.ReadAllText(logFilePath).Substring((int)lengthBefore));
         }
 
         [Fact]
@@ -75,7 +94,7 @@ namespace Security.Tests
             Assert.Equal($"{dllPath}; {new FileInfo(dllPath).Length} B; {new VersionOfProduct().GetVersionOfProduct()}{Environment.NewLine}", new TextLineFromFilePathComputer().GetTextLine(dllPath));
             Assert.Equal($"{textPath}; 4 B{Environment.NewLine}", new TextLineFromFilePathComputer().GetTextLine(textPath));
             File.Delete(textPath);
-            Assert.Equal(textPath, new TextLineFromFilePathComputer().GetTextLine(textPath));
+            Assert.Equal(textPath + Environment.NewLine, new TextLineFromFilePathComputer().GetTextLine(textPath));
 
             Assert.True("poeopmanager service".ContainsMultiple(new List<string> { "quadavia", "poeopmanager" }));
             Assert.False("Poeopmanager".ContainsMultiple(new List<string> { "poeopmanager" }));

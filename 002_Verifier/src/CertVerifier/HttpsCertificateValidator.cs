@@ -10,7 +10,7 @@ namespace CertVerifier
         private static readonly ILogger Logger = LoggerFactory.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
         /// <summary>
-        /// Returns true only when a certificate was seen and its subject fails the domain check;
+        /// Returns true only when a certificate was seen and its DNS name fails the domain check;
         /// any exception is logged and yields false.
         /// </summary>
         public bool IsCertificateInvalid(Uri httpsUrl, bool useProxy)
@@ -26,10 +26,12 @@ namespace CertVerifier
                     X509Certificate certificate = System.Net.ServicePointManager.FindServicePoint(httpsUrl).Certificate;
                     if ((certificate != null) && (certificate.Subject != null))
                     {
-                        if (!EndsWithVendorDomain(certificate.Subject))
+                        // The host is the certificate's DNS name, not whatever field the subject
+                        // happens to end with.
+                        if (!EndsWithVendorDomain(new X509Certificate2(certificate).GetNameInfo(X509NameType.DnsName, false)))
                         {
                             result = true;
-                            Logger.Error("Invalid HTTPS certificate. HTTPS certificate subject is '" + certificate.Subject + "' and does not end with 'vendor.example'.");
+                            Logger.Error("Invalid HTTPS certificate. HTTPS certificate subject is '" + certificate.Subject + "' and its DNS name does not end with 'vendor.example'.");
                         }
                     }
                 }
@@ -53,11 +55,10 @@ namespace CertVerifier
                 return false;
             }
 
-            // A negative boundary means the subject is exactly the domain.
+            // A negative boundary means the name is exactly the domain.
             int boundary = value.Length - domain.Length - 1;
-            // Accepts the domain only as a whole label: "CN=vendor.example" and
-            // "CN=a.vendor.example" pass, but "CN=evilvendor.example" fails because the character
-            // before the match is 'e'.
+            // Accepts the domain only as a whole label: "vendor.example" and "a.vendor.example"
+            // pass, but "evilvendor.example" fails because the character before the match is 'e'.
             return boundary < 0 || value[boundary] == '.' || value[boundary] == '=';
         }
     }

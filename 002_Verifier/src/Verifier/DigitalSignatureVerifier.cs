@@ -169,6 +169,13 @@ namespace Verifier
             try
             {
                 var signingCert = new X509Certificate2(filePath);
+                // The certificate says nothing of the file's contents, which only the signature
+                // over them vouches for.
+                if (new Pinvoke.WintrustDll().VerifyEmbeddedSignature(filePath) != 0)
+                {
+                    Logger.Error("The digital signature does not match the file's contents.");
+                    return isValid;
+                }
                 var chain = new X509Chain();
                 chain.ChainPolicy.RevocationMode = X509RevocationMode.Online;
                 chain.ChainPolicy.RevocationFlag = X509RevocationFlag.EntireChain;

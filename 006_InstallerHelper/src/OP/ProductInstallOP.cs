@@ -128,9 +128,9 @@ namespace InstallerHelper.OP
                 }
             }
 
-            // Set again below by the registrator's result, so it also decides whether the service
-            // is started.
-            bool doInstallation = isValidLicenseKey;
+            // A cancel in the key box ends the install, whatever let the key through. Set again
+            // below by the registrator's result, so it also decides whether the service is started.
+            bool doInstallation = isValidLicenseKey && !isCanceled;
 
             if (!doInstallation)
             {

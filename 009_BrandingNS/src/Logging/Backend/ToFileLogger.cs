@@ -56,7 +56,8 @@ namespace Logging.Backend
         public void Log(LogLevel logLevel, string text, Exception exception = null, [CallerLineNumber] int callerLineNumber = 0,
             [CallerMemberName] string callerMemberName = "", [CallerFilePath] string callerFilePath = "")
         {
-            logLine = LogLineFormatter.DefaultFormat(logLevel, text, exception, callerLineNumber, callerMemberName, callerFilePath);
+            // Kept in a local, as another thread may set the field meanwhile.
+            string logLine = this.logLine = LogLineFormatter.DefaultFormat(logLevel, text, exception, callerLineNumber, callerMemberName, callerFilePath);
 
             // At Debug nothing is ever held back, so the lock and queue are skipped.
             if (minimumAllowedLoggingLevel == LogLevel.Debug)

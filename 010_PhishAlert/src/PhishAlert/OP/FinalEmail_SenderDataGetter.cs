@@ -44,10 +44,16 @@ namespace PhishAlert.OP
                         // its appointment is created only to read the account and is then
                         // released.
                         Microsoft.Office.Interop.Outlook.MailItem oMailItem = meetingItem.GetAssociatedAppointment(false).ForwardAsVcal();
-                        emailAddress_AndNameAndAddress.UserEmailAddress = oMailItem.SendUsingAccount.SmtpAddress;
-                        emailAddress_AndNameAndAddress.EmailUserNameAndAddress = new EmailAddressComputer().GetEmailUserNameAndAddress(oMailItem.SendUsingAccount);
-                        Marshal.ReleaseComObject(oMailItem);
-                        oMailItem = null;
+                        try
+                        {
+                            emailAddress_AndNameAndAddress.UserEmailAddress = oMailItem.SendUsingAccount.SmtpAddress;
+                            emailAddress_AndNameAndAddress.EmailUserNameAndAddress = new EmailAddressComputer().GetEmailUserNameAndAddress(oMailItem.SendUsingAccount);
+                        }
+                        finally
+                        {
+                            Marshal.ReleaseComObject(oMailItem);
+                            oMailItem = null;
+                        }
                     }
                 }
                 catch (Exception ex)

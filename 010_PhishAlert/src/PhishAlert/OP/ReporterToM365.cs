@@ -54,8 +54,8 @@ namespace PhishAlert.OP
         }
 
         /// <summary>
-        /// Returns false only on the early error exits; exceptions caught by the outer catch still
-        /// end in true.
+        /// Returns true only once the report was sent; the early error exits and any exception
+        /// give false.
         /// </summary>
         internal bool Report(EmailClassificationAndComment emailClassificationAndComment, string emailUserNameAndAddress)
         {
@@ -125,6 +125,7 @@ namespace PhishAlert.OP
                 {
                     // ATTACHMENTS
 
+                    Attachments attachments = null;
                     try
                     {
                         // remove all existing attachments (this will normally remove at least a signature that was automatically added when we created the new email instead of calling .Forward())
@@ -135,7 +136,7 @@ namespace PhishAlert.OP
                             forwardMail.Attachments.Remove(1);
                         }
 
-                        Attachments attachments = forwardMail.Attachments;
+                        attachments = forwardMail.Attachments;
 
                         var filename = Path.GetFileName(saveFilePath);
                         // Position 1 puts the export first.
@@ -166,6 +167,10 @@ namespace PhishAlert.OP
                     catch (Exception ex)
                     {
                         Logger.Error(ex);
+                        if (attachments != null)
+                        {
+                            Marshal.ReleaseComObject(attachments);
+                        }
                         new ErrorMessageBox().Show(new Internationalization.I18n().Get(Internationalization.StringID.ErrorExportingToEmlOrMsg));
                         ((_MailItem)forwardMail).Display();
                         return result;
@@ -177,6 +182,8 @@ namespace PhishAlert.OP
 
                 // delete temp file
                 new Common.FileSystem.BestEffortFileManagement().TryDeleteFile(saveFilePath);
+
+                result = true;
             }
             catch (Exception ex)
             {
@@ -185,8 +192,6 @@ namespace PhishAlert.OP
             }
 
             Logger.Debug("<<");
-
-            result = true;
 
             return result;
         }

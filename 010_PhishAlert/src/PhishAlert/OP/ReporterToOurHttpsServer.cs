@@ -108,6 +108,7 @@ namespace PhishAlert.OP
             }
 
             string psw_prefixedJsonFilePath = null;
+            Attachments attachments = null;
             try
             {
                 // The forward carries the original attachments. They are removed so only the
@@ -118,7 +119,7 @@ namespace PhishAlert.OP
                     finalEmail.Attachments.Remove(1);           // remove any attachments
                 }
 
-                Attachments attachments = finalEmail.Attachments;
+                attachments = finalEmail.Attachments;
 
                 string exportFileName = Path.GetFileName(exportFilePath);
                 attachments.Add(exportFilePath, OlAttachmentType.olByValue, 1, exportFileName);
@@ -138,6 +139,10 @@ namespace PhishAlert.OP
             catch (Exception ex)
             {
                 Logger.Error(ex);
+                if (attachments != null)
+                {
+                    Marshal.ReleaseComObject(attachments);
+                }
 
                 new MessageBoxForException().ShowMessageBox_SendError(ex);
                 // On failure the draft is shown so the user can send it by hand. Its temp files

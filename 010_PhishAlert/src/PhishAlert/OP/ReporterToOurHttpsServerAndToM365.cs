@@ -267,14 +267,13 @@ namespace PhishAlert.OP
             {
                 WebResult webResult = null;
                 ReportNonSimulated_ForwardInfo reportNonSimulated_ForwardInfo = ApiCall_GetReportNonSimulated_ForwardInfo(ref webResult, emailAddress_AndNameAndAddress.UserEmailAddress, emailClassificationAndComment);
-                // webResult is null if the API call threw before assigning it, and
-                // reportNonSimulated_ForwardInfo is null on an error result; either case throws
-                // here and lands in the catch below.
-                if (webResult.IsError || reportNonSimulated_ForwardInfo.Emails.Length == 0)
+                // webResult is null if the API call threw before assigning it, which throws here
+                // and lands in the catch below. An error result leaves no forward info, so nothing
+                // can be reported and the message stays in the mailbox; an empty address list
+                // goes on to the reporters, which still send to the settings' addresses and M365.
+                if (webResult.IsError)
                 {
-                    // The item is deleted here and again further down, so the deleter is called
-                    // twice on this path.
-                    new MailItemDeleter().DeleteItem(mailItem, meetingItem);
+                    return false;
                 }
                 if (!new ReporterToOurHttpsServer(activeWindowHwnd, mailItem, meetingItem).
                     ReportIfNeeded(

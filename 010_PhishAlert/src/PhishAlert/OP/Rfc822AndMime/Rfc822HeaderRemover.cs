@@ -106,9 +106,9 @@ namespace PhishAlert.OP.Rfc822AndMime
 
                 if (!string.IsNullOrEmpty(entire_header))
                 {
-                    // Replace removes every identical copy of the span, not only the one that was
-                    // found.
-                    result = result.Replace(entire_header, string.Empty);
+                    // Only the span that was found goes; an identical copy elsewhere, such as in an
+                    // embedded message, stays.
+                    result = result.Remove(index, entire_header.Length);
 
                     Logger.Debug("Removed '" + entire_header + "'.");
                 }
