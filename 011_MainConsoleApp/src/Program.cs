@@ -29,7 +29,7 @@ namespace MainConsoleApp
 		//Logging.Api.LoggerFactory
 		public int Main_AndInitializeLogging()
 		{
-			// Stays 0 when loading or running the module fails.
+			// Set to 1 when loading or running the module fails.
 			int exitCode = 0;
 			try
 			{
@@ -46,6 +46,7 @@ namespace MainConsoleApp
 				}
 				catch (Exception e)
 				{
+					exitCode = 1;
 					Logger.Error("Unhandled exception. '" + Environment.CommandLine + "'", e);
 				}
 			}

@@ -29,16 +29,16 @@ namespace Security.Tests
         }
 
         [Fact]
-        public void FailuresAreReportedAndExitWithZero()
+        public void FailuresAreReportedAndExitWithOne()
         {
             var noArgument = RunPoec(string.Empty);
-            Assert.Equal(0, noArgument.ExitCode);
+            Assert.Equal(1, noArgument.ExitCode);
             Assert.Contains("Unhandled exception", noArgument.Stderr);
 
             var logFilePath = Path.Combine(new ProductPaths().GetDirectoryPath(ProductPathSymbolicName.DATADIR_DebugLogs), "poec.log");
             var lengthBefore = File.Exists(logFilePath) ? new FileInfo(logFilePath).Length : 0;
             var noSuchModule = RunPoec("NoSuchModule");
-            Assert.Equal(0, noSuchModule.ExitCode);
+            Assert.Equal(1, noSuchModule.ExitCode);
             var newLogText = File.ReadAllText(logFilePath).Substring((int)lengthBefore);
             Assert.Contains("[Error]", newLogText);
             Assert.Contains("Unhandled exception. '", newLogText);

@@ -73,6 +73,11 @@ namespace InstallerHandler
                     replacedFileExtension);
             }
 
+            foreach (Process process in processes)
+            {
+                process.Dispose();
+            }
+
 
             Logger.Information($"<< '{pathOfCfg}'");
 

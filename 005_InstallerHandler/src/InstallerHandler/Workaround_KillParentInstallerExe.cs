@@ -20,6 +20,7 @@ namespace InstallerHandler
             foreach (Process other in processes2)
             {
                 NativeMethods.TerminateProcess(other.Handle,exitStatus);
+                other.Dispose();
             }
         }
     }

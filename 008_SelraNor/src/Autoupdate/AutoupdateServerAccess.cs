@@ -175,6 +175,9 @@ namespace SelraNor.Autoupdate
                         }
                     }
                 }
+                finally {
+                    response?.Dispose();
+                }
             }
 
             // The result is encrypted before logging because it can carry server data.
