@@ -46,10 +46,10 @@ namespace CertVerifier
             return result;
         }
 
-        private static bool EndsWithVendorDomain(string subject)
+        private static bool EndsWithVendorDomain(string dnsName)
         {
             const string domain = "vendor.example";
-            string value = subject.ToLowerInvariant();
+            string value = dnsName.ToLowerInvariant();
             if (!value.EndsWith(domain))
             {
                 return false;
@@ -59,7 +59,7 @@ namespace CertVerifier
             int boundary = value.Length - domain.Length - 1;
             // Accepts the domain only as a whole label: "vendor.example" and "a.vendor.example"
             // pass, but "evilvendor.example" fails because the character before the match is 'e'.
-            return boundary < 0 || value[boundary] == '.' || value[boundary] == '=';
+            return boundary < 0 || value[boundary] == '.';
         }
     }
 }
