@@ -40,18 +40,18 @@ namespace BrandingNS
 			}
 			else if ( productPathSymbolicName.ToString().Contains( "_" ) )
 			{
-				string xPath = productPathSymbolicName.ToString();
-				if ( xPath.Contains( "DOT" ) )
+				string productPathSymbolicNameAsString = productPathSymbolicName.ToString();
+				if ( productPathSymbolicNameAsString.Contains( "DOT" ) )
 				{
 					throw new System.ArgumentException( "ProductPathSymbolicName contains symbolic names for both directories and files. This method expects the symbolic name of a directory.", nameof( productPathSymbolicName ) );
 				}
-				int firstUnderscoreoffset = xPath.IndexOf( "_", System.StringComparison.OrdinalIgnoreCase );
-				string topParentStr = xPath.Substring( 0, firstUnderscoreoffset );
-				xPath = xPath.Substring( firstUnderscoreoffset + 1 );
+				int indexOfFirstUnderscore = productPathSymbolicNameAsString.IndexOf( "_", System.StringComparison.OrdinalIgnoreCase );
+				string parentDirectorySymbolicName = productPathSymbolicNameAsString.Substring( 0, indexOfFirstUnderscore );
+				productPathSymbolicNameAsString = productPathSymbolicNameAsString.Substring( indexOfFirstUnderscore + 1 );
 				ProductPathSymbolicName productPathSymbolicName_parent;
-				if ( System.Enum.TryParse( topParentStr, out productPathSymbolicName_parent ) )
+				if ( System.Enum.TryParse( parentDirectorySymbolicName, out productPathSymbolicName_parent ) )
 				{
-					dirPath = new UnderscoredPathToPath().ConvertUnderscoredPathToPath( this.GetDirectoryPath( productPathSymbolicName_parent ), xPath );
+					dirPath = new UnderscoredPathToPath().ConvertUnderscoredPathToPath( this.GetDirectoryPath( productPathSymbolicName_parent ), productPathSymbolicNameAsString );
 				}
 			}
 			return dirPath;
@@ -59,21 +59,21 @@ namespace BrandingNS
 		public string GetFilePath( ProductPathSymbolicName productPathSymbolicName )
 		{
 			string filePath = string.Empty;
-			string xPath = productPathSymbolicName.ToString();
-			if ( !xPath.Contains( "DOT" ) )
+			string productPathSymbolicNameAsString = productPathSymbolicName.ToString();
+			if ( !productPathSymbolicNameAsString.Contains( "DOT" ) )
 			{
 				throw new System.ArgumentException( "ProductPathSymbolicName contains symbolic names for both directories and files. This method expects the symbolic name of a file.", nameof( productPathSymbolicName ) );
 			}
-			int symbolicDotOffset = xPath.LastIndexOf( "_", System.StringComparison.OrdinalIgnoreCase );
-			if ( symbolicDotOffset >= 0 )
+			int indexOfLastUnderscore = productPathSymbolicNameAsString.LastIndexOf( "_", System.StringComparison.OrdinalIgnoreCase );
+			if ( indexOfLastUnderscore >= 0 )
 			{
-				string parent = xPath.Substring( 0, symbolicDotOffset );
-				xPath = xPath.Substring( symbolicDotOffset + 1 );
+				string parent = productPathSymbolicNameAsString.Substring( 0, indexOfLastUnderscore );
+				productPathSymbolicNameAsString = productPathSymbolicNameAsString.Substring( indexOfLastUnderscore + 1 );
 				ProductPathSymbolicName productPathSymbolicName_parent;
 				if ( System.Enum.TryParse( parent, out productPathSymbolicName_parent ) )
 				{
 					string parentDirPath = this.GetDirectoryPath( productPathSymbolicName_parent );
-					string fileName = xPath.Replace( "DOT", "." );
+					string fileName = productPathSymbolicNameAsString.Replace( "DOT", "." );
 					filePath = System.IO.Path.Combine( parentDirPath, fileName );
 				}
 			}
@@ -82,37 +82,37 @@ namespace BrandingNS
 		public string GetFileName( ProductPathSymbolicName productPathSymbolicName )
 		{
 			string fileName = string.Empty;
-			string xPath = productPathSymbolicName.ToString();
-			if ( ! xPath.Contains( "DOT" ) )
+			string productPathSymbolicNameAsString = productPathSymbolicName.ToString();
+			if ( ! productPathSymbolicNameAsString.Contains( "DOT" ) )
 			{
 				throw new System.ArgumentException( "ProductPathSymbolicName contains symbolic names for both directories and files. This method expects the symbolic name of a file.", nameof( productPathSymbolicName ) );
 			}
-			int symbolicDotOffset = xPath.LastIndexOf( "_", System.StringComparison.OrdinalIgnoreCase );
-			if ( symbolicDotOffset >= 0 )
+			int indexOfLastUnderscore = productPathSymbolicNameAsString.LastIndexOf( "_", System.StringComparison.OrdinalIgnoreCase );
+			if ( indexOfLastUnderscore >= 0 )
 			{
-				xPath = xPath.Substring( symbolicDotOffset + 1 );
-				fileName = xPath.Replace( "DOT", "." );
+				productPathSymbolicNameAsString = productPathSymbolicNameAsString.Substring( indexOfLastUnderscore + 1 );
+				fileName = productPathSymbolicNameAsString.Replace( "DOT", "." );
 			}
 			return fileName;
 		}
 		public string GetDirectoryName( ProductPathSymbolicName productPathSymbolicName )
 		{
-			string fileName = string.Empty;
-			string xPath = productPathSymbolicName.ToString();
-			if ( xPath.Contains( "DOT" ) )
+			string directoryName = string.Empty;
+			string productPathSymbolicNameAsString = productPathSymbolicName.ToString();
+			if ( productPathSymbolicNameAsString.Contains( "DOT" ) )
 			{
 				throw new System.ArgumentException( "ProductPathSymbolicName contains symbolic names for both directories and files. This method expects the symbolic name of a directory.", nameof( productPathSymbolicName ) );
 			}
-			int symbolicDotOffset = xPath.LastIndexOf( "_", System.StringComparison.OrdinalIgnoreCase );
-			if ( symbolicDotOffset >= 0 )
+			int indexOfLastUnderscore = productPathSymbolicNameAsString.LastIndexOf( "_", System.StringComparison.OrdinalIgnoreCase );
+			if ( indexOfLastUnderscore >= 0 )
 			{
-				fileName = xPath.Substring( symbolicDotOffset + 1 );
+				directoryName = productPathSymbolicNameAsString.Substring( indexOfLastUnderscore + 1 );
 			}
 			else
 			{
-				fileName = System.IO.Path.GetFileName( this.GetDirectoryPath( productPathSymbolicName ).TrimEnd(System.IO.Path.DirectorySeparatorChar) );
+				directoryName = System.IO.Path.GetFileName( this.GetDirectoryPath( productPathSymbolicName ).TrimEnd(System.IO.Path.DirectorySeparatorChar) );
 			}
-			return fileName;
+			return directoryName;
 		}
 	}
 	public class ProductFileName

@@ -22,8 +22,8 @@ namespace Configuration.Encryption
 			var decryptedThing = input;
 			if ( input.StartsWith( "|||" ) && input.EndsWith( "|||" ) )
 			{
-				var passless = new OnePass();
-				var base64 = passless.Decrypt
+				var onePass = new OnePass();
+				var base64 = onePass.Decrypt
 					( input.TrimStart( '|' ).TrimEnd( '|' ) );
 				decryptedThing = System.Text.Encoding.UTF8.GetString
 					( System.Convert.FromBase64String( base64 ) );

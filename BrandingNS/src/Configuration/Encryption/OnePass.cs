@@ -14,9 +14,9 @@ namespace Configuration.Encryption
 			}
 			// Move the first character to the end, remove padding characters and store their count
 			char chFirst = text[0];
-			string messageWithoutLastChar = text.TrimEnd( '=' );
-			int padCount = text.Length - messageWithoutLastChar.Length;
-			return messageWithoutLastChar.Substring( 1 ) + padCount.ToString() + chFirst.ToString();
+			string textWithoutPadding = text.TrimEnd( '=' );
+			int padCount = text.Length - textWithoutPadding.Length;
+			return textWithoutPadding.Substring( 1 ) + padCount.ToString() + chFirst.ToString();
 		}
 		public string Decrypt( string text )
 		{

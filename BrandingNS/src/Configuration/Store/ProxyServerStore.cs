@@ -20,7 +20,7 @@ namespace Configuration.Store
             // The port follows the last colon, so a host given as an IPv6 address keeps its own.
             var indexOfColon = text.LastIndexOf(':');
             int tcpPort;
-            if (indexOfColon <= 0 || !int.TryParse(text.Substring(indexOfColon + 1), out tcpPort) || tcpPort <= 0 || tcpPort > 65535)
+            if (indexOfColon <= 0 || !int.TryParse(text.Substring(indexOfColon + 1), out tcpPort) || tcpPort <= 0 || tcpPort > System.Net.IPEndPoint.MaxPort)
             {
                 return null;
             }
