@@ -30,7 +30,7 @@ namespace PhishAlert
             CancelButton = okButton;
         }
 
-        public string SetPromptMessage
+        public string PromptMessage
         {
             get { return promptLabel.Text; }
             set { promptLabel.Text = value; }

@@ -27,7 +27,7 @@ namespace PhishAlert.Extension
         {
             try
             {
-                return meetingItem.PropertyAccessor.GetProperty(MapiSchemaName.PR_TRANSPORT_MESSAGE_HEADERS_W) as string ?? string.Empty;
+                return meetingItem.PropertyAccessor.GetProperty(MapiSchemaName.PR_TRANSPORT_MESSAGE_HEADERS_A) as string ?? string.Empty;
             }
             catch (System.Exception ex)
             {

@@ -10,10 +10,10 @@ namespace PhishAlert.OP
         /// </summary>
         public string TryCreateFile_GetFilePath(string fileName, string fileContent)
         {
-            string psw_prefixedJsonFilePath = Path.Combine(Path.GetTempPath(), fileName);
-            new Common.FileSystem.BestEffortFileManagement().TryDeleteFile(psw_prefixedJsonFilePath);
-            File.WriteAllText(psw_prefixedJsonFilePath, fileContent);
-            return psw_prefixedJsonFilePath;
+            string filePath = Path.Combine(Path.GetTempPath(), fileName);
+            new Common.FileSystem.BestEffortFileManagement().TryDeleteFile(filePath);
+            File.WriteAllText(filePath, fileContent);
+            return filePath;
         }
     }
 }

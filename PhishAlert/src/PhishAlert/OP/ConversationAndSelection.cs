@@ -182,22 +182,22 @@ namespace PhishAlert.OP
             bool result = false;
             try
             {
-                object fodlerStore = null;
-                fodlerStore = currentFolder.Store;
-                if (null != fodlerStore)
+                object folderStore = null;
+                folderStore = currentFolder.Store;
+                if (null != folderStore)
                 {
                     try
                     {
                         // An unboxing failure, for example a null return, also falls into the
                         // empty catch and leaves the result false.
-                        result = (bool)ReflectionPropertyGetter.GetProperty(fodlerStore, "IsConversationEnabled");
+                        result = (bool)ReflectionPropertyGetter.GetProperty(folderStore, "IsConversationEnabled");
                     }
                     catch
                     {
                     }
 
-                    Marshal.ReleaseComObject(fodlerStore);
-                    fodlerStore = null;
+                    Marshal.ReleaseComObject(folderStore);
+                    folderStore = null;
                 }
             }
             catch (Exception ex)

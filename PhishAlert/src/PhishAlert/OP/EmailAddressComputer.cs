@@ -6,13 +6,11 @@ namespace PhishAlert.OP
     {
         public string GetEmailUserNameAndAddress(Account account)
         {
-            string emailAddress = account.CurrentUser.Name + " <" + account.SmtpAddress + ">";
-            return emailAddress;
+            return account.CurrentUser.Name + " <" + account.SmtpAddress + ">";
         }
         internal string GetEmailUserNameAndAddress(ExchangeUser exchangeUser)
         {
-            string emailAddress = exchangeUser.Name + " <" + exchangeUser.PrimarySmtpAddress + ">";
-            return emailAddress;
+            return exchangeUser.Name + " <" + exchangeUser.PrimarySmtpAddress + ">";
         }
     }
 }

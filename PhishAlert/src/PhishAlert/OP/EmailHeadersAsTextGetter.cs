@@ -19,8 +19,7 @@ namespace PhishAlert.OP
 
             try
             {
-                const string imrAddressProperty = "http://schemas.microsoft.com/mapi/proptag/0x007D001E";
-                object office2013AndNewer_EmailHeaderValue = mailItem.PropertyAccessor.GetProperty(imrAddressProperty);
+                object office2013AndNewer_EmailHeaderValue = mailItem.PropertyAccessor.GetProperty(MapiSchemaName.PR_TRANSPORT_MESSAGE_HEADERS_A);
                 if (office2013AndNewer_EmailHeaderValue is string && string.IsNullOrEmpty(office2013AndNewer_EmailHeaderValue as string) == false)
                 {
                     originalEmail_EmailHeaders = (string)office2013AndNewer_EmailHeaderValue;

@@ -25,7 +25,7 @@ namespace PhishAlert.OP
                 string fileContent = string.Empty;
                 new BestEffortFileManagement().TryDeleteFile(emlFilePath);
                 bool try_to_get_file_content_from_header = false;
-                object headerAsObject = mailItem.PropertyAccessor.GetProperty(MapiSchemaName.PR_TRANSPORT_MESSAGE_HEADERS_W);
+                object headerAsObject = mailItem.PropertyAccessor.GetProperty(MapiSchemaName.PR_TRANSPORT_MESSAGE_HEADERS_A);
 
                 if ((headerAsObject is string) && (!string.IsNullOrEmpty(headerAsObject as string)))
                 {
@@ -44,7 +44,7 @@ namespace PhishAlert.OP
                 {
                     try_to_get_file_content_from_header = false;
 
-                    string fileContentFromBody = GetFileContentFromMailKit(mailItem);
+                    string fileContentFromBody = GetFileContentFromMimeKit(mailItem);
                     if (!string.IsNullOrEmpty(fileContentFromBody))
                     {
                         try_to_get_file_content_from_header = true;
@@ -65,10 +65,8 @@ namespace PhishAlert.OP
             return retVal;
         }
 
-        private string GetFileContentFromMailKit(MailItem mailItem) // "Our own MailKit format"
+        private string GetFileContentFromMimeKit(MailItem mailItem) // "Our own MimeKit format"
         {
-            _ = string.Empty;
-
             var msg = new MimeMessage();
             var bodyBuilder = new BodyBuilder();
 
@@ -132,9 +130,7 @@ namespace PhishAlert.OP
 
             // Keeps only what follows the MIME-Version line, dropping the generated top headers so
             // the original ones stand in their place. Lines up to that point are discarded.
-            string msgString = new ExtractorFromString().GetStringAfter(msgFileContent, "MIME-Version: 1.0\r\n");
-
-            return msgString;
+            return new ExtractorFromString().GetStringAfter(msgFileContent, "MIME-Version: 1.0\r\n");
         }
 
         private static bool IsDirectChildOf(string fullFilePath, string directoryPath)

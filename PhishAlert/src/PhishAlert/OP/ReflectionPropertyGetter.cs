@@ -15,20 +15,20 @@ namespace PhishAlert.OP
         /// </summary>
         public static object GetProperty(object thing, string propName)
         {
-            object file = null;
+            object value = null;
 
             try
             {
                 // An empty argument array because a plain property read takes no index.
                 object[] args = new object[0];
-                file = thing.GetType().InvokeMember(propName, BindingFlags.GetProperty | BindingFlags.GetField | BindingFlags.Public | BindingFlags.Instance, null, thing, args);
+                value = thing.GetType().InvokeMember(propName, BindingFlags.GetProperty | BindingFlags.GetField | BindingFlags.Public | BindingFlags.Instance, null, thing, args);
             }
             catch (Exception ex)
             {
                 Logger.Error(ex);
             }
 
-            return file;
+            return value;
         }
     }
 }

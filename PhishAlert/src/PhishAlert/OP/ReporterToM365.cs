@@ -32,8 +32,7 @@ namespace PhishAlert.OP
         public static bool IsM365Enabled(Configuration.Structs.PabInitializeJsonStruct pabInitializeJsonStruct)
         {
             // An address made only of whitespace counts as not configured.
-            bool enable = pabInitializeJsonStruct.send_to_microsoft_addin && !string.IsNullOrEmpty(pabInitializeJsonStruct.email_forward_microsoft_addin) && !string.IsNullOrEmpty(pabInitializeJsonStruct.email_forward_microsoft_addin.Trim());
-            return enable;
+            return pabInitializeJsonStruct.send_to_microsoft_addin && !string.IsNullOrEmpty(pabInitializeJsonStruct.email_forward_microsoft_addin) && !string.IsNullOrEmpty(pabInitializeJsonStruct.email_forward_microsoft_addin.Trim());
         }
 
         /// <summary>
@@ -72,7 +71,7 @@ namespace PhishAlert.OP
                     {
                         // create a new email instead of forwarding so we can resolve the proper recipient address rather than add a new recipient
                         // reference: https://stackoverflow.com/questions/10573538/create-a-new-mail-item-in-outlook-using-c-sharp/23750166
-                        forwardMail = (MailItem)(((MAPIFolder)mailItem.Parent).Items.Add(OlItemType.olMailItem) as MailItem);
+                        forwardMail = ((MAPIFolder)mailItem.Parent).Items.Add(OlItemType.olMailItem) as MailItem;
                     }
                     catch (Exception ex)
                     {
@@ -88,12 +87,12 @@ namespace PhishAlert.OP
                     {
                         // create a new email instead of forwarding so we can resolve the proper recipient address rather than add a new recipient
                         // reference: https://stackoverflow.com/questions/10573538/create-a-new-mail-item-in-outlook-using-c-sharp/23750166
-                        forwardMail = (MailItem)(((MAPIFolder)meetingItem.Parent).Items.Add(OlItemType.olMailItem) as MailItem);
+                        forwardMail = ((MAPIFolder)meetingItem.Parent).Items.Add(OlItemType.olMailItem) as MailItem;
                     }
                     catch (Exception ex)
                     {
                         Logger.Error("Could not create a new email using MAPIFolder.Items.Add().", ex);
-                        forwardMail = (MailItem)meetingItem.GetAssociatedAppointment(false).ForwardAsVcal();
+                        forwardMail = meetingItem.GetAssociatedAppointment(false).ForwardAsVcal();
                     }
                 }
 
@@ -172,7 +171,7 @@ namespace PhishAlert.OP
                             Marshal.ReleaseComObject(attachments);
                         }
                         new ErrorMessageBox().Show(new Internationalization.I18n().Get(Internationalization.StringID.ErrorExportingToEmlOrMsg));
-                        ((_MailItem)forwardMail).Display();
+                        forwardMail.Display();
                         return result;
                     }
                 }

@@ -67,7 +67,7 @@ namespace PhishAlert.OP
             }
             else
             {
-                if (!ContinueSendingEmailToOutHttpsServer(finalEmail, toEmailAddress, bccEmailAddress, mailItem, meetingItem,
+                if (!ContinueSendingEmailToOurHttpsServer(finalEmail, toEmailAddress, bccEmailAddress, mailItem, meetingItem,
                         emailClassificationAndComment, emailUserNameAndAddress, forwardInfo))
                 {
                     return retVal;
@@ -78,7 +78,7 @@ namespace PhishAlert.OP
             return retVal;
         }
 
-        private bool ContinueSendingEmailToOutHttpsServer(MailItem finalEmail, string emailTo, string emailBcc, MailItem mailItem, MeetingItem meetingItem, EmailClassificationAndComment emailClassificationAndComment,
+        private bool ContinueSendingEmailToOurHttpsServer(MailItem finalEmail, string emailTo, string emailBcc, MailItem mailItem, MeetingItem meetingItem, EmailClassificationAndComment emailClassificationAndComment,
             string emailUserNameAndAddress, ReportNonSimulated_ForwardInfo forwardInfo)
         {
             bool retVal = true;
@@ -107,7 +107,7 @@ namespace PhishAlert.OP
                 return false;
             }
 
-            string psw_prefixedJsonFilePath = null;
+            string userCommentsJsonFilePath = null;
             Attachments attachments = null;
             try
             {
@@ -127,8 +127,8 @@ namespace PhishAlert.OP
                 // The JSON file is attached only when the user chose a classification.
                 if (emailClassificationAndComment.EmailClassificationRadioButtonType_ForOurHttpsServer != null)
                 {
-                    psw_prefixedJsonFilePath = new BestEffortFileCreator().TryCreateFile_GetFilePath(UserCommentsJsonFile.FileName, new UserCommentsJsonFile().GetFileContent(emailClassificationAndComment));
-                    attachments.Add(psw_prefixedJsonFilePath, OlAttachmentType.olByValue, 1, UserCommentsJsonFile.FileName);
+                    userCommentsJsonFilePath = new BestEffortFileCreator().TryCreateFile_GetFilePath(UserCommentsJsonFile.FileName, new UserCommentsJsonFile().GetFileContent(emailClassificationAndComment));
+                    attachments.Add(userCommentsJsonFilePath, OlAttachmentType.olByValue, 1, UserCommentsJsonFile.FileName);
                 }
 
                 finalEmail.Send();
@@ -156,9 +156,9 @@ namespace PhishAlert.OP
             finalEmail = null;
 
             new BestEffortFileManagement().TryDeleteFile(exportFilePath);
-            if (!string.IsNullOrEmpty(psw_prefixedJsonFilePath))
+            if (!string.IsNullOrEmpty(userCommentsJsonFilePath))
             {
-                new BestEffortFileManagement().TryDeleteFile(psw_prefixedJsonFilePath);
+                new BestEffortFileManagement().TryDeleteFile(userCommentsJsonFilePath);
             }
 
             return retVal;

@@ -160,9 +160,9 @@ namespace PhishAlert.OP
                         var congratulationsDialog = new CongratulationsDialog();
                         // The tnid path shows message_report_non_phishing, while the crid path
                         // shows message_report_pst; both depend on show_message_report_pst.
-                        congratulationsDialog.SetPromptMessage = PhishAlertSettingCache.Instance.PhishAlertSetting.pabInitializeJsonStruct.message_report_non_phishing;
+                        congratulationsDialog.PromptMessage = PhishAlertSettingCache.Instance.PhishAlertSetting.pabInitializeJsonStruct.message_report_non_phishing;
 
-                        Logger.Information($"Prompt Message=" + congratulationsDialog.SetPromptMessage + ".");
+                        Logger.Information($"Prompt Message=" + congratulationsDialog.PromptMessage + ".");
 
                         congratulationsDialog.mainPictureBox.Image = Properties.Resources.ThankYou_32;
                         congratulationsDialog.ShowDialog(new HwndToIWin32WindowConversion().ToIWin32Window(activeWindowHwnd));
@@ -235,9 +235,9 @@ namespace PhishAlert.OP
                     if (PhishAlertSettingCache.Instance.PhishAlertSetting.pabInitializeJsonStruct.show_message_report_pst)
                     {
                         var congratulationsDialog = new CongratulationsDialog();
-                        congratulationsDialog.SetPromptMessage = PhishAlertSettingCache.Instance.PhishAlertSetting.pabInitializeJsonStruct.message_report_pst;
+                        congratulationsDialog.PromptMessage = PhishAlertSettingCache.Instance.PhishAlertSetting.pabInitializeJsonStruct.message_report_pst;
 
-                        Logger.Information($"Prompt Message=" + congratulationsDialog.SetPromptMessage + ".");
+                        Logger.Information($"Prompt Message=" + congratulationsDialog.PromptMessage + ".");
 
                         congratulationsDialog.mainPictureBox.Image = Properties.Resources.ThankYou_32;
                         congratulationsDialog.ShowDialog(new HwndToIWin32WindowConversion().ToIWin32Window(activeWindowHwnd));
@@ -280,7 +280,7 @@ namespace PhishAlert.OP
                     emailClassificationAndComment,
                     emailAddress_AndNameAndAddress.EmailUserNameAndAddress,
                     reportNonSimulated_ForwardInfo,
-                    out bool isHttpsReportEnabled))
+                    out bool noEmailAddresses))
                 {
                     return false;
                 }
@@ -295,9 +295,9 @@ namespace PhishAlert.OP
                     return false;
                 }
 
-                // The server path was on but M365 was not, so the notice names missing receivers
+                // The server path had no receivers and M365 was off, so the notice names missing receivers
                 // instead of thanking the user.
-                if (isHttpsReportEnabled && !isM365Enabled)
+                if (noEmailAddresses && !isM365Enabled)
                 {
                     string error_message = PhishAlertSettingCache.Instance.PhishAlertSetting.pabInitializeJsonStruct.PABLocalizedTerms.PABv2.FooterNotifications.Complete + " : "
                         + PhishAlertSettingCache.Instance.PhishAlertSetting.pabInitializeJsonStruct.PABLocalizedTerms.PABv2.FooterNotifications.NoReceivers;
@@ -307,15 +307,15 @@ namespace PhishAlert.OP
                 new MailItemDeleter().DeleteItem(mailItem, meetingItem);
 
                 // The thank-you is shown only when no missing-receivers notice was shown.
-                if (!isHttpsReportEnabled || isM365Enabled)
+                if (!noEmailAddresses || isM365Enabled)
                 {
                     if (PhishAlertSettingCache.Instance.PhishAlertSetting.pabInitializeJsonStruct.show_message_report_non_pst)
                     {
 
                         var congratulationsDialog = new CongratulationsDialog();
-                        congratulationsDialog.SetPromptMessage = PhishAlertSettingCache.Instance.PhishAlertSetting.pabInitializeJsonStruct.message_report_non_pst;
+                        congratulationsDialog.PromptMessage = PhishAlertSettingCache.Instance.PhishAlertSetting.pabInitializeJsonStruct.message_report_non_pst;
 
-                        Logger.Information($"Prompt message '" + congratulationsDialog.SetPromptMessage + "'.");
+                        Logger.Information($"Prompt message '" + congratulationsDialog.PromptMessage + "'.");
                         congratulationsDialog.ShowDialog(new HwndToIWin32WindowConversion().ToIWin32Window(activeWindowHwnd));
                     }
                 }
