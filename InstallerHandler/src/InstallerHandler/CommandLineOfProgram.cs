@@ -49,8 +49,7 @@ namespace InstallerHandler
         /// </summary>
         public bool IsSilent()
         {
-            bool shouldHideConsole = GetShouldHideConsole();
-            return !shouldHideConsole;
+            return !GetShouldHideConsole();
         }
 
 
@@ -58,24 +57,21 @@ namespace InstallerHandler
         {
             // Hidden only when there is no " /qn" and none of the quiet-forcing conditions hold:
             // any /qn, an upgrade flag, or a license key.
-            bool shouldHideConsole = !Contains(" /qn")
-                                     && !new WorkaroundForUpdaterForProductVersionLessThan_1_10_18().ShouldMsiexecCommandLine_HaveQnParameter();
-            return shouldHideConsole;
+            return !Contains(" /qn")
+                   && !new WorkaroundForUpdaterForProductVersionLessThan_1_10_18().ShouldMsiexecCommandLine_HaveQnParameter();
         }
 
 
         public bool Contains(string value)
         {
-            bool result = commandLine.Contains(value);
-            return result;
+            return commandLine.Contains(value);
         }
 
 
         public bool HasZeroArguments()
         {
             // Reads the process arguments, not the string passed to the constructor.
-            bool ha = Environment.GetCommandLineArgs().Length <= 1;
-            return ha;
+            return Environment.GetCommandLineArgs().Length <= 1;
         }
     }
 }

@@ -64,13 +64,13 @@ namespace InstallerHandler
             {
                 // Replace the extension .exe with .cfg. This call does not check if the original file name has the
                 // expected file extension.
-                string replacedFileExtension = Path.ChangeExtension(Branding.InstallerExeShortFileName, ".cfg");
+                string cfgFileName = Path.ChangeExtension(Branding.InstallerExeShortFileName, ".cfg");
 
                 // For example, Setup.exe becomes Setup.cfg in the folder of the first matching
                 // process.
                 pathOfCfg = Path.Combine(
                     Path.GetDirectoryName(processes[0].MainModule.FileName),
-                    replacedFileExtension);
+                    cfgFileName);
             }
 
             foreach (Process process in processes)
@@ -112,7 +112,7 @@ namespace InstallerHandler
 
         public string AddQnParameterIfNeeded(string remainingCommandLine)
         {
-            string remainingCommandLine2 = remainingCommandLine;
+            string result = remainingCommandLine;
 
 
             if (ShouldMsiexecCommandLine_HaveQnParameter())
@@ -121,12 +121,12 @@ namespace InstallerHandler
                 bool commandLineContains_qn = remainingCommandLine.Contains("/qn");
                 if (!commandLineContains_qn)
                 {
-                    remainingCommandLine2 = remainingCommandLine + " /qn";
+                    result = remainingCommandLine + " /qn";
                 }
             }
 
 
-            return remainingCommandLine2;
+            return result;
         }
     }
 }

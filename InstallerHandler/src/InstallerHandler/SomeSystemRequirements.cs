@@ -57,13 +57,13 @@ namespace InstallerHandler
             {
                 // Checks the root of the product directory's drive, which must have at least
                 // 1073741824 bytes (1 GiB) free.
-                string pathOfFirst = Path.GetPathRoot(new ProductPaths().GetDirectoryPath(BrandingNS.ProductPathSymbolicName.DATADIR));
+                string driveRootOfDataDir = Path.GetPathRoot(new ProductPaths().GetDirectoryPath(BrandingNS.ProductPathSymbolicName.DATADIR));
                 const long minimumBytesOfFreeDiskSpace = 1073741824; //Gb
-                if (new DriveInfo(pathOfFirst).AvailableFreeSpace < minimumBytesOfFreeDiskSpace)
+                if (new DriveInfo(driveRootOfDataDir).AvailableFreeSpace < minimumBytesOfFreeDiskSpace)
                 {
                     bem.ErrorMessage = String.Format(
                             Resources.ID_Error_NotEnoughFreeDiskSpace,
-                            pathOfFirst);
+                            driveRootOfDataDir);
 
                     reqsAreMet = false;
                 }
@@ -97,7 +97,7 @@ namespace InstallerHandler
             // First method (from BIOSes).
 
             bool success = NativeMethods.GetPhysicallyInstalledSystemMemory(
-                out ulong someMemory);
+                out ulong installedMemoryInKilobytes);
             // The call reports kilobytes, e.g. 8388608 KB becomes 8589934592 B. WMI is queried
             // only when this call fails.
             if (!success)
@@ -108,11 +108,11 @@ namespace InstallerHandler
             }
             else
             {
-                memory = someMemory * 1024; // KB => B
+                memory = installedMemoryInKilobytes * 1024; // KB => B
                 canContinue = false;
             }
 
-            Logger.Information($"BIOS Ram: {someMemory} KB, can continue: {canContinue}");
+            Logger.Information($"BIOS Ram: {installedMemoryInKilobytes} KB, can continue: {canContinue}");
 
 
             // Second method (WMI).

@@ -16,8 +16,7 @@ namespace InstallerHandler
             // Matches every running process with the installer's file name, not just the parent.
             // Each one is terminated with exitStatus as its exit code.
             Process[] processes = Process.GetProcessesByName(exename);
-            var processes2 = processes.ToList();
-            foreach (Process other in processes2)
+            foreach (Process other in processes)
             {
                 NativeMethods.TerminateProcess(other.Handle,exitStatus);
                 other.Dispose();

@@ -15,13 +15,13 @@ namespace InstallerHelper.OP
         {
             bool isOk = false;
 
-            string adxregistratorexePath = new BrandingNS.ProductPaths().GetDirectoryPath(BrandingNS.ProductPathSymbolicName.INSTALLDIR);
+            string installDirPath = new BrandingNS.ProductPaths().GetDirectoryPath(BrandingNS.ProductPathSymbolicName.INSTALLDIR);
 
             string windirTempDirectoryPath = new Logging.Backend.WindirTempDirectory_Computer().GetWindirTempDirectoryPath();
 
             // The outer quotes around the whole command are needed because cmd /c strips the first
             // and last quote of its argument when the command itself begins with a quote.
-            string commandLine = "cmd.exe /c \"\"" + adxregistratorexePath + "adxregistrator.exe\" /install=\"PhishAlert.dll\" /privileges=admin /ReturnExitCode=true /GenerateLogFile=true /LogFileLocation=\"" + windirTempDirectoryPath + "\\poe_adx_register.log\"\"";
+            string commandLine = "cmd.exe /c \"\"" + installDirPath + "adxregistrator.exe\" /install=\"PhishAlert.dll\" /privileges=admin /ReturnExitCode=true /GenerateLogFile=true /LogFileLocation=\"" + windirTempDirectoryPath + "\\poe_adx_register.log\"\"";
             // Success means exit code 0, which the registrator returns because of
             // /ReturnExitCode=true.
             isOk = new Common.Process.CommandLineProcessStarter().RunCommandLineStartingWithCmdexe(commandLine).ExitStatus == 0;
@@ -32,9 +32,9 @@ namespace InstallerHelper.OP
 
         public void Uninstall()
         {
-            string adxregistratorexePath = new BrandingNS.ProductPaths().GetDirectoryPath(BrandingNS.ProductPathSymbolicName.INSTALLDIR);
+            string installDirPath = new BrandingNS.ProductPaths().GetDirectoryPath(BrandingNS.ProductPathSymbolicName.INSTALLDIR);
             string windirTempDirectoryPath = new Logging.Backend.WindirTempDirectory_Computer().GetWindirTempDirectoryPath();
-            string commandLine = "cmd.exe /c \"\"" + adxregistratorexePath + "adxregistrator.exe\" /uninstall=\"PhishAlert.dll\" /privileges=admin /ReturnExitCode=true /GenerateLogFile=true /LogFileLocation=\"" + windirTempDirectoryPath + "\\poe_adx_unregister.log\"\"";
+            string commandLine = "cmd.exe /c \"\"" + installDirPath + "adxregistrator.exe\" /uninstall=\"PhishAlert.dll\" /privileges=admin /ReturnExitCode=true /GenerateLogFile=true /LogFileLocation=\"" + windirTempDirectoryPath + "\\poe_adx_unregister.log\"\"";
             // The exit status is ignored so that uninstall carries on even if unregistering fails.
             new Common.Process.CommandLineProcessStarter().RunCommandLineStartingWithCmdexe(commandLine);
         }
