@@ -18,7 +18,7 @@ namespace Common.ActiveDirectory
 
             try
             {
-                bool tryDnsQuery = true;
+                bool tryDomainControllerQuery = true;
 
                 try
                 {
@@ -31,14 +31,14 @@ namespace Common.ActiveDirectory
 
                     // Reached only if the property read succeeded, so an empty DNS domain still
                     // skips the controller query and leaves the result null.
-                    tryDnsQuery = false;
+                    tryDomainControllerQuery = false;
                 }
                 catch( Exception e2 )
                 {
                     Logger.Error( e2 );
                 }
 
-                if( tryDnsQuery )
+                if( tryDomainControllerQuery )
                 {
                     // get Active Directory CONTROLLER INFORMATION
 

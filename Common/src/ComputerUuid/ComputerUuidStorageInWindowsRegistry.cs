@@ -67,7 +67,7 @@ namespace Common.ComputerUuid
         /// </summary>
         public void CreateComputerUuidAndStoreItIfNeeded()
         {
-            var uuid = Get();
+            Get();
         }
 
         private System.Guid MakeNewComputerUuid()

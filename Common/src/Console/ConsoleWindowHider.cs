@@ -16,8 +16,8 @@ namespace Common.Console
         {
             var consoleHandle = Pinvoke.Kernel32Dll.NativeMethods.GetConsoleWindow();
 
-            Pinvoke.User32Dll.NativeMethods.ShowWindow(consoleHandle, (int)ShowWindows.SW_MINIMIZE /*6*/);
-            Pinvoke.User32Dll.NativeMethods.ShowWindow(consoleHandle, (int)ShowWindows.SW_HIDE /*0*/);
+            Pinvoke.User32Dll.NativeMethods.ShowWindow(consoleHandle, (int)ShowWindows.SW_MINIMIZE);
+            Pinvoke.User32Dll.NativeMethods.ShowWindow(consoleHandle, (int)ShowWindows.SW_HIDE);
 
             // ToInt32 throws on a 64-bit handle that does not fit in 32 bits.
             Logger.Debug($"<< '0x{consoleHandle.ToInt32():X8}'");
@@ -26,7 +26,7 @@ namespace Common.Console
         public void ShowConsoleWindow()
         {
             var handle = Pinvoke.Kernel32Dll.NativeMethods.GetConsoleWindow();
-            Pinvoke.User32Dll.NativeMethods.ShowWindow(handle, (int)ShowWindows.SW_SHOW /*5*/);
+            Pinvoke.User32Dll.NativeMethods.ShowWindow(handle, (int)ShowWindows.SW_SHOW);
         }
     }
 }

@@ -17,8 +17,7 @@ namespace Common.Dialog
         public MessageBoxResult Show(IntPtr windowHandle, string text, string caption, MessageBoxType messageBoxType)
         {
             var user32 = new User32Dll();
-            var result = user32.MessageBox(windowHandle, text, caption, MessageBoxType.MB_SYSTEMMODAL | messageBoxType);
-            return result;
+            return user32.MessageBox(windowHandle, text, caption, MessageBoxType.MB_SYSTEMMODAL | messageBoxType);
         }
 
         public MessageBoxResult Show_Logged(IntPtr windowHandle, string text, string caption, MessageBoxType messageBoxType)

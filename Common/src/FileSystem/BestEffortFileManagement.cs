@@ -116,10 +116,10 @@ namespace Common.FileSystem
 
             if (!isSuccess && timeSpanToRetryDeletingInSeconds > 0)
             {
-                var base0 = System.DateTime.Now;
+                var retryStartTime = System.DateTime.Now;
                 // With the default 10 seconds this gives about ten further attempts; the sleep
                 // comes first so the failed delete above is not repeated at once.
-                while (!isSuccess && (System.DateTime.Now - base0).TotalMilliseconds < timeSpanToRetryDeletingInSeconds * 1000)
+                while (!isSuccess && (System.DateTime.Now - retryStartTime).TotalMilliseconds < timeSpanToRetryDeletingInSeconds * 1000)
                 {
                     System.Threading.Thread.Sleep(1000);
                     try
@@ -212,10 +212,7 @@ namespace Common.FileSystem
                 }
             }
 
-            var doesFileExist = File.Exists(filePath);
-            var isSuccess = !doesFileExist;
-
-            return isSuccess;
+            return !File.Exists(filePath);
         }
     }
 }

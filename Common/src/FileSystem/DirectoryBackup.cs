@@ -32,7 +32,7 @@ namespace Common.FileSystem
             };
 
             // The process result is not inspected, so a failed copy is not reported to the caller.
-            var resultOfWaitForProcess = new CommandLineProcessStarter().RunCommandLineStartingWithCmdexe(command, options);
+            new CommandLineProcessStarter().RunCommandLineStartingWithCmdexe(command, options);
 
             Logger.Information("<< " + sourceDir + " " + destinationDir);
         }

@@ -9,8 +9,7 @@ namespace Common.Hwnd
         /// </summary>
         public IWin32Window ToIWin32Window(nint hwnd)
         {
-            var result = new Win32WindowImpl(hwnd);
-            return result;
+            return new Win32WindowImpl(hwnd);
         }
     }
 }

@@ -12,20 +12,17 @@ namespace Common.Json
         /// </summary>
         public static object DeserializeObject(string value)
         {
-            object result = JsonConvert.DeserializeObject(value);
-            return result;
+            return JsonConvert.DeserializeObject(value);
         }
 
         public static T DeserializeObject<T>(string value)
         {
-            T result = JsonConvert.DeserializeObject<T>(value);
-            return result;
+            return JsonConvert.DeserializeObject<T>(value);
         }
 
         public static string SerializeObject(object value)
         {
-            var actual = JsonConvert.SerializeObject(value);
-            return actual;
+            return JsonConvert.SerializeObject(value);
         }
     }
 }

@@ -100,7 +100,7 @@ namespace Common.Process
             // waits until both streams reach their end, so the buffers are complete below.
             process.WaitForExit();
 
-            var rx = new ResultOfWaitForProcess
+            var result = new ResultOfWaitForProcess
             {
                 ExitStatus = process.ExitCode,
                 StandardOutput = stdoutContent.ToString(),
@@ -111,16 +111,16 @@ namespace Common.Process
             process.Close();
             string stdoutOrStderr = string.Empty;
 
-            if (!string.IsNullOrEmpty(rx.StandardError))
+            if (!string.IsNullOrEmpty(result.StandardError))
             {
-                stdoutOrStderr = $"STDERR '{rx.StandardError}'.";
+                stdoutOrStderr = $"STDERR '{result.StandardError}'.";
             }
-            if (!string.IsNullOrEmpty(rx.StandardOutput))
+            if (!string.IsNullOrEmpty(result.StandardOutput))
             {
                 if(!string.IsNullOrEmpty(stdoutOrStderr))
                     stdoutOrStderr += " ";
                 // let's not log here the full output, it might take 50MB surprisingly even for a simple 'ver'
-                string cut_out_beginning = ExtractorFromString_Start(rx.StandardOutput, 300);
+                string cut_out_beginning = ExtractorFromString_Start(result.StandardOutput, 300);
                 stdoutOrStderr += $"STDOUT '{cut_out_beginning}'.";
             }
             
@@ -130,12 +130,12 @@ namespace Common.Process
                 successExitStatuses.AddRange( commandLineProcessStarterOptions.AdditionalSuccessExitStatuses );
 
             // The status only selects the log level; a failing status is returned, not thrown.
-            if (successExitStatuses.Contains(rx.ExitStatus))
-                Logger.Information($"Process finished and succeeded. Exit status {rx.ExitStatus}. {stdoutOrStderr}");
+            if (successExitStatuses.Contains(result.ExitStatus))
+                Logger.Information($"Process finished and succeeded. Exit status {result.ExitStatus}. {stdoutOrStderr}");
             else
-                Logger.Error($"Process finished and failed. Exit status {rx.ExitStatus}. {stdoutOrStderr}");
+                Logger.Error($"Process finished and failed. Exit status {result.ExitStatus}. {stdoutOrStderr}");
 
-            return rx;
+            return result;
         }
 
         public ResultOfWaitForProcess WaitForProcess(System.Diagnostics.Process process)
@@ -146,8 +146,7 @@ namespace Common.Process
         public ResultOfWaitForProcess RunCommandLineStartingWithCmdexe(string commandLineStartingWithCmdexe, CommandLineProcessStarterOptions commandLineProcessStarterOptions)
         {
             System.Diagnostics.Process process = StartCommandLineStartingWithCmdexe(commandLineStartingWithCmdexe, commandLineProcessStarterOptions);
-            var result = WaitForProcess(process, commandLineProcessStarterOptions);
-            return result;
+            return WaitForProcess(process, commandLineProcessStarterOptions);
         }
 
         public ResultOfWaitForProcess RunCommandLineStartingWithCmdexe(string commandLineStartingWithCmdexe)
@@ -185,8 +184,7 @@ namespace Common.Process
                 "del \"%~f0\" & exit" + Environment.NewLine
                 );
             string commandLine = $"cmd.exe /c \"{batFilePath}\"";
-            System.Diagnostics.Process process = StartCommandLineStartingWithCmdexe( commandLine, commandLineProcessStarterOptions);
-            return process;
+            return StartCommandLineStartingWithCmdexe( commandLine, commandLineProcessStarterOptions);
         }
 
         public ResultOfWaitForProcess RunBatchFileContentWithCmdexe(string batchFileContent)

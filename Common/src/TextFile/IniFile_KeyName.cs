@@ -3,8 +3,8 @@ using Logging.Api;
 namespace Common.TextFile
 {
     /// <summary>
-    /// Key names for the settings file; the member names themselves are presumably used as the key
-    /// text, so renaming a member changes the key.
+    /// Key names for the settings file; the member names themselves are the key text
+    /// (IniFile.Read looks for "<name>=" after a line break), so renaming a member changes the key.
     /// </summary>
     public enum IniFile_KeyName
     {

@@ -9,7 +9,7 @@ namespace Verifier
         private enum ParsingState
         {
             WaitNameAndValidationLine = 0,
-            WaitSeriaLine = 1,
+            WaitSerialLine = 1,
             WaitSha1Line = 2,
             WaitSha256Line = 3
         }
@@ -54,12 +54,12 @@ namespace Verifier
                 {
                     case ParsingState.WaitNameAndValidationLine:
                         FillNameAndValidationFromString(certificateCurrent, line);
-                        parsingState = ParsingState.WaitSeriaLine;
+                        parsingState = ParsingState.WaitSerialLine;
 
                         break;
 
                     // The serial line is consumed to keep the order but its content is ignored.
-                    case ParsingState.WaitSeriaLine:
+                    case ParsingState.WaitSerialLine:
                         parsingState = ParsingState.WaitSha1Line;
 
                         break;
@@ -87,15 +87,15 @@ namespace Verifier
 
         private static void FillShaFromString(DigitalSignatureVerifier.RootCertificate certificate, string line, bool isSha1)
         {
-            int spaceIndex = line.IndexOf(':');
-            if (spaceIndex == -1)
+            int colonIndex = line.IndexOf(':');
+            if (colonIndex == -1)
             {
                 return;
             }
 
             // Takes everything after the first colon and strips the separators, so "SHA1: AB:CD"
             // gives "ABCD".
-            string sha = line.Substring(spaceIndex + 1).Trim().Replace(":", string.Empty);
+            string sha = line.Substring(colonIndex + 1).Trim().Replace(":", string.Empty);
 
             if (isSha1)
             {
