@@ -14,7 +14,7 @@ namespace Internationalization
 
         private static XmlDocument MakeXmlDocument()
         {
-            return XmlDocumentFromUtf8FileFromResourceLoader.LoadP(Assembly.GetExecutingAssembly(), "Internationalization.Resources.TranslatedStrings.xml");
+            return XmlDocumentFromUtf8FileFromResourceLoader.Load(Assembly.GetExecutingAssembly(), "Internationalization.Resources.TranslatedStrings.xml");
         }
 
         public List<string> GetListOfLanguageID()

@@ -7,7 +7,7 @@ namespace Internationalization
 {
     internal class XmlDocumentFromUtf8FileFromResourceLoader
     {
-        public static XmlDocument LoadP(Assembly assembly, string resourceName)
+        public static XmlDocument Load(Assembly assembly, string resourceName)
         {
             XmlDocument xmlDocument = null;
 
@@ -29,9 +29,9 @@ namespace Internationalization
                 stream.Read(buffer, 0, buffer.Length);
                 // Decoding as UTF-8 before LoadXml keeps the parse independent of any encoding
                 // declared in the file; a byte-order mark is no part of the text.
-                string translatedString = Encoding.UTF8.GetString(buffer).TrimStart('\uFEFF');
+                string xmlText = Encoding.UTF8.GetString(buffer).TrimStart('\uFEFF');
                 xmlDocument = new XmlDocument();
-                xmlDocument.LoadXml(translatedString);
+                xmlDocument.LoadXml(xmlText);
 
                 return xmlDocument;
             }

@@ -13,8 +13,8 @@ namespace OpManager
             // argument passed to the executable.
             var commandLine = "cmd.exe /c \"" + productPaths.GetFilePath(ProductPathSymbolicName.INSTALLDIR_poecDOTexe) + "\" Updater";
 
-            var commandLineProcessHider = new CommandLineProcessStarter();
-            commandLineProcessHider.StartCommandLineStartingWithCmdexe(commandLine);
+            var commandLineProcessStarter = new CommandLineProcessStarter();
+            commandLineProcessStarter.StartCommandLineStartingWithCmdexe(commandLine);
         }
 
     }

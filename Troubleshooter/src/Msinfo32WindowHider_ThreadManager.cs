@@ -129,10 +129,10 @@ namespace Troubleshooter.Product
                 // Only one pass is made; a window that appears after it is not hidden.
                 NativeMethods.EnumWindows(new EnumWindowsProc(EnumWindowsCallback), lParam: 0);
             }
-            catch (Exception exceptionRatIsVerySmall)
+            catch (Exception exceptionRateIsVerySmall)
             {
                 // Exceptions are logged and swallowed so they never escape the thread function.
-                Logger.Error("[" + nameof(AcknowledgedException) + "] Main function of thread " + Thread.CurrentThread.Name + ". We are not allowed to throw exceptions towards other threads.", exceptionRatIsVerySmall);
+                Logger.Error("[" + nameof(AcknowledgedException) + "] Main function of thread " + Thread.CurrentThread.Name + ". We are not allowed to throw exceptions towards other threads.", exceptionRateIsVerySmall);
 
                 //Never throw an exception towards other threads.
             }

@@ -17,13 +17,13 @@ namespace Troubleshooter.Product
         {
             ProcessesWereRestarted = false;
 
-            LogLevelSetter_InFileLoggerConfigXml logLevelSetter_in4_FileLoggerConfigXml = new LogLevelSetter_InFileLoggerConfigXml();
+            LogLevelSetter_InFileLoggerConfigXml logLevelSetter = new LogLevelSetter_InFileLoggerConfigXml();
 
             // Processes are stopped only when the config change needs a restart, and then started
             // again after writing.
-            bool processesMustToBeStopped_BeforeConfigChange = logLevelSetter_in4_FileLoggerConfigXml.DoesSettingLogLevel_RequireProcessesRestart(LogLevel.Information);
+            bool processesMustBeStopped_BeforeConfigChange = logLevelSetter.DoesSettingLogLevel_RequireProcessesRestart(LogLevel.Information);
 
-            if (processesMustToBeStopped_BeforeConfigChange)
+            if (processesMustBeStopped_BeforeConfigChange)
             {
                 // Tells callers whether the product was restarted by this call.
                 ProcessesWereRestarted = true;
@@ -39,7 +39,7 @@ namespace Troubleshooter.Product
             }
             finally
             {
-                if (processesMustToBeStopped_BeforeConfigChange)
+                if (processesMustBeStopped_BeforeConfigChange)
                 {
                     new ProductProcesses().Start();
                 }
@@ -48,13 +48,13 @@ namespace Troubleshooter.Product
 
         public void DisableIfTimeIntervalHasPassed()
         {
-            DateTime untilWhenVerboseLogShouldEnabled = new LogLevelSetter_InFileLoggerConfigXml().GetTroubleshooter_DisableVerboseLogDate();
+            DateTime untilWhenVerboseLogShouldBeEnabled = new LogLevelSetter_InFileLoggerConfigXml().GetTroubleshooter_DisableVerboseLogDate();
             // An invalid year is treated as no end date set, so nothing is disabled.
-            if (YearValidator.IsValidYear(untilWhenVerboseLogShouldEnabled.Year))
+            if (YearValidator.IsValidYear(untilWhenVerboseLogShouldBeEnabled.Year))
             {
                 // Compared with UtcNow, so the stored date must be in UTC for the check to be
                 // correct.
-                if (untilWhenVerboseLogShouldEnabled < DateTime.UtcNow)
+                if (untilWhenVerboseLogShouldBeEnabled < DateTime.UtcNow)
                 {
                     Disable();
                 }
@@ -65,13 +65,13 @@ namespace Troubleshooter.Product
         {
             ProcessesWereRestarted = false;
 
-            LogLevelSetter_InFileLoggerConfigXml logLevelSetter_in4_FileLoggerConfigXml = new LogLevelSetter_InFileLoggerConfigXml();
+            LogLevelSetter_InFileLoggerConfigXml logLevelSetter = new LogLevelSetter_InFileLoggerConfigXml();
 
             // Passing the day count lets a change of duration alone be checked for whether a
             // restart is needed.
-            bool processesMustToBeStopped_BeforeConfigChange = logLevelSetter_in4_FileLoggerConfigXml.DoesSettingLogLevel_RequireProcessesRestart(LogLevel.Debug, daysToKeepVerboseLogEnabled);
+            bool processesMustBeStopped_BeforeConfigChange = logLevelSetter.DoesSettingLogLevel_RequireProcessesRestart(LogLevel.Debug, daysToKeepVerboseLogEnabled);
 
-            if (processesMustToBeStopped_BeforeConfigChange)
+            if (processesMustBeStopped_BeforeConfigChange)
             {
                 ProcessesWereRestarted = true;
 
@@ -85,7 +85,7 @@ namespace Troubleshooter.Product
             finally
             {
                 //Start processes regardless of parameter passed by doNotRestart. The flag is meant to stop processes, not to not-start processes.
-                if (processesMustToBeStopped_BeforeConfigChange)
+                if (processesMustBeStopped_BeforeConfigChange)
                 {
                     new ProductProcesses().Start();
                 }

@@ -35,9 +35,9 @@ namespace Troubleshooter.Product
                 CollectOneEventLog("Application");
                 CollectOneEventLog("System");
             }
-            catch (Exception exceptionRatIsVerySmall)
+            catch (Exception exceptionRateIsVerySmall)
             {
-                Logger.Error("The functionality to collect Windows Event Log events is not essential.", exceptionRatIsVerySmall);
+                Logger.Error("The functionality to collect Windows Event Log events is not essential.", exceptionRateIsVerySmall);
             }
         }
 

@@ -124,7 +124,7 @@ namespace Security.Tests
             }
 
             // The texts' file may be saved with a byte-order mark.
-            Assert.NotNull(XmlDocumentFromUtf8FileFromResourceLoader.LoadP(typeof(ConfigurationTests).Assembly, "Security.Tests.ByteOrderMark.xml"));
+            Assert.NotNull(XmlDocumentFromUtf8FileFromResourceLoader.Load(typeof(ConfigurationTests).Assembly, "Security.Tests.ByteOrderMark.xml"));
         }
     }
 

@@ -58,17 +58,17 @@ namespace SelraNor.Autoupdate
 
             ProxyServerSetting proxyServerSetting = new ProxyServerStore().Read();
 
-            bool didThisOne = true;
+            bool mustCallWithoutProxy = true;
 
             if (null != proxyServerSetting && proxyServerSetting.Enabled) {
                 bool isProxyError;
                 webServerResult = ApiCall(proxyServerSetting, out isProxyError);
                 if (!isProxyError) {
-                    didThisOne = false;
+                    mustCallWithoutProxy = false;
                 }
             }
 
-            if (didThisOne) {
+            if (mustCallWithoutProxy) {
                 bool isProxyError;
                 webServerResult = ApiCall(null, out isProxyError);
             }
@@ -97,7 +97,7 @@ namespace SelraNor.Autoupdate
 
             Logger.Debug($"Creating HTTP client.");
             using (var httpClient = new HttpClient(httpClientHandler)) {
-                Uri apiaUri = null;
+                Uri baseUri = null;
 
                 // The override INI, when present, can replace the update server URL and client
                 // token, so test setups can point at another server.
@@ -110,18 +110,18 @@ namespace SelraNor.Autoupdate
                     token = iniFile.Improve( IniFile_KeyName.Autoupdate_Token, token);
                 }
 
-                apiaUri = new Uri(baseUrlAsString);
+                baseUri = new Uri(baseUrlAsString);
 
                 // The header is sent as the scheme "Token" with the parameter "token=<value>", not
                 // a bare token.
                 httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Token", "token=" + token);
 
                 string api = "/v1/updates";
-                var xx = BuildUpdateRequest_ForAutoupdate();
-                byte[] bytes = Encoding.ASCII.GetBytes(xx);
+                var updateRequestJson = BuildUpdateRequest_ForAutoupdate();
+                byte[] bytes = Encoding.ASCII.GetBytes(updateRequestJson);
                 // api begins with '/', so it replaces any path in the base URL; only the scheme,
                 // host and port of the override are kept.
-                Uri fullPath = new Uri(apiaUri, api);
+                Uri fullPath = new Uri(baseUri, api);
                 httpClient.BaseAddress = fullPath;
                 var content = new ByteArrayContent(bytes);
 
@@ -350,20 +350,20 @@ namespace SelraNor.Autoupdate
         private string GetBiosIdentifier()
         {
             string location = @"Hardware\Description\System";
-            string name = "SystemBiosVersion";
-            string name2 = "SystemBiosDate";
+            string biosVersionValueName = "SystemBiosVersion";
+            string biosDateValueName = "SystemBiosDate";
 
             RegistryKey localMachineX32 = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(location);
             string biosIdentifier = null;
             if (localMachineX32 != null) {
-                var biosVersionAsObject = localMachineX32.GetValue(name);
-                var biosDateAsObject = localMachineX32.GetValue(name2);
+                var biosVersionAsObject = localMachineX32.GetValue(biosVersionValueName);
+                var biosDateAsObject = localMachineX32.GetValue(biosDateValueName);
                 if (biosVersionAsObject == null) {
                     RegistryKey localMachineX64 = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
                     localMachineX64 = localMachineX64.OpenSubKey(location);
                     if (localMachineX64 != null) {
-                        biosVersionAsObject = localMachineX64.GetValue(name);
-                        biosDateAsObject = localMachineX64.GetValue(name2);
+                        biosVersionAsObject = localMachineX64.GetValue(biosVersionValueName);
+                        biosDateAsObject = localMachineX64.GetValue(biosDateValueName);
                         localMachineX64.Close();
                     }
                 }

@@ -96,17 +96,17 @@ namespace SelraNor.NonAutoupdate
 
             ProxyServerSetting proxyServerSetting = new ProxyServerStore().Read();
 
-            bool didThisOne = true;
+            bool mustCallWithoutProxy = true;
 
             if (null != proxyServerSetting && proxyServerSetting.Enabled) {
                 bool isProxyError;
                 webServerResult = OneApiCall(apiType, licenseKey, parameters, proxyServerSetting, out isProxyError);
                 if (!isProxyError) {
-                    didThisOne = false;
+                    mustCallWithoutProxy = false;
                 }
             }
 
-            if (didThisOne) {
+            if (mustCallWithoutProxy) {
                 bool isProxyError;
                 webServerResult = OneApiCall(apiType, licenseKey, parameters, null, out isProxyError);
             }
@@ -283,11 +283,10 @@ namespace SelraNor.NonAutoupdate
                 catch (Exception e) {
                     Logger.Error("HTTPS POST error.", e);
 
-                    string message = "Cannot connect to server.";
                     // A failure counts as a proxy error only when the exception text names the
                     // proxy port, which is what triggers the direct retry.
                     isProxyError = new ExceptionToIsProxyErrorConverter().IsProxyError(e, proxyServerSetting);
-                    result.Message = message;
+                    result.Message = "Cannot connect to server.";
                     result.Description = e.Message;
                 }
             }
