@@ -4,7 +4,6 @@ using Logging.Api;
 using Pinvoke.Kernel32Dll;
 using System.Diagnostics;
 using System.IO;
-using System.Linq;
 
 namespace InstallerHandler
 {
